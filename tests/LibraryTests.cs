@@ -1,0 +1,8 @@
+using Xunit;
+
+namespace CalraRel.Tests
+{
+    public class LibraryTests
+    {
+    }
+}
