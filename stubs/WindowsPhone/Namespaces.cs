@@ -1,7 +1,5 @@
 // Stand-in: placeholder types for namespaces that the project imports but whose types it does not use.
 // A namespace's placeholder goes once the namespace holds a real type of the stand-in.
 namespace System.Windows.Ink { public static class InkNamespace { } }
-namespace System.Windows.Input { public static class InputNamespace { } }
 namespace System.Windows.Media.Animation { public static class AnimationNamespace { } }
-namespace System.Windows.Controls { public static class ControlsNamespace { } }
-namespace Microsoft.Phone.Shell { public static class ShellNamespace { } }
+namespace System.Windows.Shapes { public static class ShapesNamespace { } }

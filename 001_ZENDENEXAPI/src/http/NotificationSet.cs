@@ -7,6 +7,8 @@ using ZENDENEX.MODEL.Basic;
 
 namespace ZENDENEX.API.http
 {
+    using IsolatedStorage = ZENDENEX.API.objects.IsolatedStorage;
+
     /// <summary>
     /// 功能描述:消息推送后台
     /// </summary>
@@ -17,9 +19,9 @@ namespace ZENDENEX.API.http
         //开启状态
         private bool isOpen;
         //缓存读取
-        private IsolatedStorage isolatedStorage;
+        private IsolatedStorage isolatedStorage = new IsolatedStorage();
         //执行键
-        private StorageKey storageKey;
+        private StorageKey storageKey = new StorageKey();
         //消息通道
         HttpNotificationChannel channel;
 
@@ -30,8 +32,6 @@ namespace ZENDENEX.API.http
         {
             try
             {
-                // The storage and key objects are created only here, and UnBindToShellToast relies
-                // on this method having run first.
                 isolatedStorage = new IsolatedStorage();
                 storageKey=new StorageKey();
                 // The stored switch decides everything: when it parses to false, nothing is opened
@@ -151,6 +151,7 @@ namespace ZENDENEX.API.http
                 // The switch is stored as off before unbinding, so the next PushNotification opens
                 // nothing even if the unbind below fails.
                 isolatedStorage.WirteIsolatedStorageSetting(storageKey.NotificationSetKey, false, true);
+                channel = channel ?? HttpNotificationChannel.Find(channelName);
                 if (channel != null)
                 {
                     // Only a channel that has received a URI is unbound and closed; otherwise it

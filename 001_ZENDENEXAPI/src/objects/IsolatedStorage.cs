@@ -263,7 +263,7 @@ namespace ZENDENEX.API.objects
                     }
 
                     // zimgName is used as given, not hashed, unlike the chapter files.
-                    dddfile = folder + "\\" + zimgName;
+                    dddfile = folder + "/" + zimgName;
                     WebClient wc = new WebClient();
                     if (channelIMG)
                     {
@@ -306,7 +306,7 @@ namespace ZENDENEX.API.objects
                         folder = storageKey.ContentFileKey;
                     }
 
-                    string dddfile = folder + "\\" + zimgName;
+                    string dddfile = folder + "/" + zimgName;
                     if (myIsolatedStorage.FileExists(dddfile))
                     {
                         using (IsolatedStorageFileStream fileStream = myIsolatedStorage.OpenFile(dddfile, FileMode.Open, FileAccess.Read))
@@ -463,7 +463,7 @@ namespace ZENDENEX.API.objects
                             myIsolatedStorage.CreateDirectory(folder);
                         }
 
-                        fileSaveRS = folder + "\\" + fName + ".txt";
+                        fileSaveRS = folder + "/" + fName + ".txt";
                         if (myIsolatedStorage.FileExists(fileSaveRS))
                         {
                             myIsolatedStorage.DeleteFile(fileSaveRS);
@@ -508,7 +508,7 @@ namespace ZENDENEX.API.objects
 
                     if (myIsolatedStorage.DirectoryExists(folder))
                     {
-                        fileReadRS = folder + "\\" + Encrypt.MD5(fileName) + ".txt";
+                        fileReadRS = folder + "/" + Encrypt.MD5(fileName) + ".txt";
                         if (myIsolatedStorage.FileExists(fileReadRS))
                         {
                             using (IsolatedStorageFileStream fileStream = myIsolatedStorage.OpenFile(fileReadRS, FileMode.Open, FileAccess.Read))
@@ -593,7 +593,7 @@ namespace ZENDENEX.API.objects
                         // each delete.
                         foreach (var file in myIsolatedStorage.GetFileNames(folder + "/*"))
                         {
-                            myIsolatedStorage.DeleteFile(folder + "\\" + file);
+                            myIsolatedStorage.DeleteFile(folder + "/" + file);
                         }
                     }
                     return true;

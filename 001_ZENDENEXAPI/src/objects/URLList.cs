@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using ZENDENEX.MODEL.Basic;
 
 namespace ZENDENEX.API.objects

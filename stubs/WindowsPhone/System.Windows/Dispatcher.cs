@@ -1,5 +1,7 @@
 // Stand-in for System.Windows.Threading.Dispatcher: the phone's one UI thread. Work handed to
-// BeginInvoke waits in a queue until the phone (PhoneHost, or a test) runs it on that thread.
+// BeginInvoke waits in a queue until the phone (PhoneHost, or a test) runs it on that thread. An exception
+// that the work throws goes to Application.UnhandledException; unhandled, it closes the app (Device.Crash).
+// Also DispatcherTimer, which ticks on that thread.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -8,6 +10,44 @@ namespace System.Windows.Threading
 {
     public class DispatcherOperation
     {
+    }
+
+    public class DispatcherTimer
+    {
+        private Timer timer;
+
+        public TimeSpan Interval { get; set; }
+
+        public bool IsEnabled
+        {
+            get { return timer != null; }
+        }
+
+        public event EventHandler Tick;
+
+        public void Start()
+        {
+            Stop();
+            Timer started = null;
+            started = new Timer(_ => Dispatcher.UI.BeginInvoke(() =>
+            {
+                if (timer == started && Tick != null)
+                {
+                    Tick(this, EventArgs.Empty);
+                }
+            }));
+            timer = started;
+            started.Change(Interval, Interval > TimeSpan.Zero ? Interval : TimeSpan.FromMilliseconds(1));
+        }
+
+        public void Stop()
+        {
+            if (timer != null)
+            {
+                timer.Dispose();
+                timer = null;
+            }
+        }
     }
 
     public class Dispatcher
@@ -63,8 +103,44 @@ namespace System.Windows.Threading
                     }
                     next = queue.Dequeue();
                 }
-                next();
                 ran++;
+                if (!Invoke(next))
+                {
+                    return ran;
+                }
+            }
+        }
+
+        /// <summary>Runs a on the calling (UI) thread as the phone runs app code: an exception goes to
+        /// Application.UnhandledException, and unhandled it closes the app. False when it did.</summary>
+        internal bool Invoke(Action a)
+        {
+            try
+            {
+                a();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Exception error = ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                Application app = Application.Current;
+                if (app != null && app.RaiseUnhandledException(error))
+                {
+                    return true;
+                }
+                WindowsPhone.Device.Crash = error;
+                WindowsPhone.Device.Show("app closed by an unhandled exception: " + error);
+                Clear();
+                return false;
+            }
+        }
+
+        /// <summary>Drops the queued work (the app closed).</summary>
+        internal void Clear()
+        {
+            lock (queue)
+            {
+                queue.Clear();
             }
         }
 
