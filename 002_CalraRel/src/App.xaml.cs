@@ -10,6 +10,7 @@ using ZENDENEX.API.objects;
 using ZENDENEX.FUNC;
 using System.IO.IsolatedStorage;
 using System.Text;
+using IsolatedStorage = ZENDENEX.API.objects.IsolatedStorage;
 
 namespace CalraRel
 {
@@ -227,7 +228,7 @@ namespace CalraRel
                 }
                 else
                 {
-                    RootFrame.Navigate(new Uri("/Login.xaml", UriKind.Relative));
+                    RootFrame.Navigate(new Uri("/Login/Login.xaml", UriKind.Relative));
                 }
             });
         }
@@ -247,6 +248,7 @@ namespace CalraRel
             // screen to remain active until the application is ready to render.
             RootFrame = new TransitionFrame();
             RootFrame.Navigated += CompleteInitializePhoneApplication;
+            RootFrame.Navigating += RootFrame_Navigating;
             RootFrame.NavigationFailed += RootFrame_NavigationFailed;
 
             // Ensure we don't initialize again

@@ -3,3 +3,6 @@
 namespace System.Windows.Ink { public static class InkNamespace { } }
 namespace System.Windows.Media.Animation { public static class AnimationNamespace { } }
 namespace System.Windows.Shapes { public static class ShapesNamespace { } }
+namespace System.Device.Location { public static class LocationNamespace { } }
+namespace Microsoft.Phone.BackgroundAudio { public static class BackgroundAudioNamespace { } }
+namespace Coding4Fun.Phone.Controls.Data { public static class DataNamespace { } }

@@ -195,9 +195,10 @@ namespace WindowsPhone.Xaml
             foreach (string name in new[] { "Children", "Items", "Setters", "Blocks", "Inlines" })
             {
                 PropertyInfo list = Property(instance.GetType(), name);
-                if (list != null && typeof(IList).IsAssignableFrom(list.PropertyType))
+                IList items = list == null ? null : list.GetValue(instance, null) as IList;
+                if (items != null)
                 {
-                    ((IList)list.GetValue(instance, null)).Add(value);
+                    items.Add(value);
                     return;
                 }
             }

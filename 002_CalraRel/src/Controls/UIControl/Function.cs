@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using CalraRel.URLProvider;
 using System.Runtime.Serialization.Json;
 using System.IO;
 using System.Text;
