@@ -189,7 +189,7 @@ namespace CalraRel
                     ListBoxItem channelLBI = new ListBoxItem();
                     //布局所用的StackPanel
                     StackPanel channelSP = new StackPanel();
-                    channelSP.Orientation = Orientation.Horizontal;
+                    channelSP.Orientation = System.Windows.Controls.Orientation.Horizontal;
                     //图片
                     if (!string.IsNullOrEmpty(item.ZIMG))
                     {

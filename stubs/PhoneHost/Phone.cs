@@ -219,8 +219,8 @@ namespace PhoneHost
         public string Screen()
         {
             StringBuilder screen = new StringBuilder();
-            screen.AppendLine("page: " + (Frame?.CurrentSource == null ? "(none)" : Frame.CurrentSource.OriginalString));
-            foreach (UIElement element in Visible(Page))
+            screen.AppendLine("page: " + (Closed ? "(the app has closed)" : Frame?.CurrentSource == null ? "(none)" : Frame.CurrentSource.OriginalString));
+            foreach (UIElement element in Closed ? Enumerable.Empty<UIElement>() : Visible(Page))
             {
                 string name = (element as FrameworkElement)?.Name;
                 string text = element.ScreenText();
@@ -230,7 +230,7 @@ namespace PhoneHost
                         + (text == null ? "" : ": " + text.Replace("\n", "\n    ")));
                 }
             }
-            IApplicationBar bar = Page?.ApplicationBar;
+            IApplicationBar bar = Closed ? null : Page?.ApplicationBar;
             if (bar != null && bar.IsVisible && bar.Buttons.Count + bar.MenuItems.Count > 0)
             {
                 screen.AppendLine("bar: " + string.Join(" ", bar.Buttons.Cast<ApplicationBarMenuItem>().Select(b => "[" + b.Text + "]"))

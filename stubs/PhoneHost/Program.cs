@@ -26,6 +26,10 @@ namespace PhoneHost
             {
                 string[] words = line.Trim().Split(' ', 2);
                 string arg = words.Length > 1 ? words[1].Trim() : "";
+                if (words[0] != "")
+                {
+                    Console.WriteLine("> " + line.Trim());
+                }
                 try
                 {
                     switch (words[0])
@@ -51,7 +55,6 @@ namespace PhoneHost
                 {
                     Console.WriteLine(ex.Message);
                 }
-                Console.WriteLine("> " + line.Trim());
                 Console.Write(phone.Screen());
             }
         }

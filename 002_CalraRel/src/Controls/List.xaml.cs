@@ -11,6 +11,9 @@ using Microsoft.Phone.Controls;
 using System.ComponentModel;
 
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
+using IsolatedStorage = ZENDENEX.API.IsolatedStorage;
 using ZENDENEX.MODEL;
 using ZENDENEX.MODEL.Basic;
 using ZENDENEX.FUNC;
@@ -44,7 +47,7 @@ namespace CalraRel.Controls
         /// <summary>
         /// 提示信息
         /// </summary>
-        private string message = UIControlShow.ReturnErrorInfo(-3);
+        private string message = Message.ReturnErrorInfo(-3);
 
         /// <summary>
         /// 应用程序名称
@@ -61,9 +64,7 @@ namespace CalraRel.Controls
         /// <summary>
         /// 加载XML内容
         /// </summary>
-        private LoadXML loadXML = new LoadXML();
 
-        private URLList urlList = new URLList();
 
         /// <summary>
         /// 列表正常图片的宽度
@@ -227,7 +228,7 @@ namespace CalraRel.Controls
 
                         // The page number goes into the URL, so the "more" paths raise currentPage
                         // before calling here, and fresh loads set it back to 1 first.
-                        url = urlList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
+                        url = URLList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
 
                         // The response goes to BindContentList; confirm actions reassign this same
                         // delegate to ActionResult(string), so only the most recently set callback
@@ -285,7 +286,7 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                        MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                     }
                 }
                 catch (Exception ex)
@@ -339,7 +340,7 @@ namespace CalraRel.Controls
             // instead of being parsed.
             if (!string.IsNullOrEmpty(strXML))
             {
-                listInfo = loadXML.ReturnList(strXML);
+                listInfo = LoadXML.ReturnList(strXML);
 
                 if (null != listInfo)
                 {
@@ -1106,10 +1107,10 @@ namespace CalraRel.Controls
                 {
                     // A response that did not parse offers a retry that reloads the same action
                     // from scratch; cancel leaves the error message shown.
-                    MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
+                    MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
 
                         _clear = true;
 
@@ -1119,7 +1120,7 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
 
                         ControlShowChange(message);
                     }
@@ -1128,11 +1129,11 @@ namespace CalraRel.Controls
             else
             {
                 // An empty response offers the same retry; cancel leaves the error message shown.
-                MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
+                MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
 
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
 
                     _clear = true;
 
@@ -1143,7 +1144,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
 
                     ControlShowChange(message);
                 }
@@ -1251,7 +1252,7 @@ namespace CalraRel.Controls
 
                     if (null != moreButton)
                     {
-                        moreButton.Content = UIControlShow.ReturnErrorInfo(-3);
+                        moreButton.Content = Message.ReturnErrorInfo(-3);
                     }
 
                     ++currentPage;
@@ -1272,7 +1273,7 @@ namespace CalraRel.Controls
 
                     _appBar.IsVisible = false;
 
-                    message = UIControlShow.ReturnErrorInfo(-3);
+                    message = Message.ReturnErrorInfo(-3);
 
                     ControlShowChange(message);
 
@@ -1320,7 +1321,7 @@ namespace CalraRel.Controls
 
                 Button buttonMore = (sender as Button);
 
-                buttonMore.Content = UIControlShow.ReturnErrorInfo(-3);
+                buttonMore.Content = Message.ReturnErrorInfo(-3);
 
                 ++currentPage;
 
@@ -1358,7 +1359,7 @@ namespace CalraRel.Controls
 
                         _appBar.IsVisible = false;
 
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
 
                         ControlShowChange(message);
 
@@ -1374,7 +1375,7 @@ namespace CalraRel.Controls
                                 // ActionID.
                                 _actionResult = action;
 
-                                url = urlList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
+                                url = URLList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
 
                                 api.APIDelegateProperty = new API.APIDelegate(ActionResult);
 
@@ -1382,14 +1383,14 @@ namespace CalraRel.Controls
                             }
                             else
                             {
-                                MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                                MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                             }
                         }
                         break;
 
                     default:
                         // Every other action type leaves this control through page navigation.
-                        UIControlShow.PageNavigate(action, mainFrame);
+                        PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                         break;
                 }
             }
@@ -1405,7 +1406,7 @@ namespace CalraRel.Controls
 
             if (!string.IsNullOrEmpty(strXML))
             {
-                actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
 
                 if (null != actionResultInfo)
                 {
@@ -1417,7 +1418,7 @@ namespace CalraRel.Controls
                             {
                                 foreach (ActionItem action in actionResultInfo.actionItems)
                                 {
-                                    UIControlShow.PageNavigate(action, mainFrame);
+                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -1442,7 +1443,7 @@ namespace CalraRel.Controls
                         {
                             // On failure the user may resend the same confirm action; the server's
                             // code stays displayed in either case.
-                            MessageBoxResult msgResult = MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + UIControlShow.ReturnErrorInfo(1),
+                            MessageBoxResult msgResult = MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + Message.ReturnErrorInfo(1),
                                 applicationName, MessageBoxButton.OKCancel);
 
                             if (msgResult == MessageBoxResult.OK)
@@ -1465,12 +1466,12 @@ namespace CalraRel.Controls
                     {
                         // The response lacks status information, so this is treated as a parse
                         // failure and offers to reload the list.
-                        MessageBoxResult msgResult = MessageBox.Show(UIControlShow.ReturnErrorInfo(2),
+                        MessageBoxResult msgResult = MessageBox.Show(Message.ReturnErrorInfo(2),
                             applicationName, MessageBoxButton.OK);
 
                         if (msgResult == MessageBoxResult.OK)
                         {
-                            message = UIControlShow.ReturnErrorInfo(-4);
+                            message = Message.ReturnErrorInfo(-4);
 
                             ControlShowChange(message);
 
@@ -1482,7 +1483,7 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            message = UIControlShow.ReturnErrorInfo(2);
+                            message = Message.ReturnErrorInfo(2);
 
                             ControlShowChange(message);
                         }
@@ -1490,11 +1491,11 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    MessageBoxResult msgResult = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                    MessageBoxResult msgResult = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
 
                     if (msgResult == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-4);
+                        message = Message.ReturnErrorInfo(-4);
 
                         ControlShowChange(message);
 
@@ -1506,7 +1507,7 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
 
                         ControlShowChange(message);
                     }
@@ -1514,11 +1515,11 @@ namespace CalraRel.Controls
             }
             else
             {
-                MessageBoxResult msgResult = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBoxResult msgResult = MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
 
                 if (msgResult == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
 
                     ControlShowChange(message);
 
@@ -1530,7 +1531,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
 
                     ControlShowChange(message);
                 }

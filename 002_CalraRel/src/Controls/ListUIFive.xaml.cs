@@ -11,6 +11,8 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
 using ZENDENEX.FUNC;
 using ZENDENEX.MODEL;
 using ZENDENEX.MODEL.Basic;
@@ -47,9 +49,7 @@ namespace CalraRel.Controls
         private string applicationName = string.Empty;
 
         private ZENDENEX.API.IsolatedStorage isolatedStorage = new ZENDENEX.API.IsolatedStorage();
-        private ZENDENEX.API.API api = new ZENDENEX.API.API();
-        private ZENDENEX.API.LoadXML loadXML = new ZENDENEX.API.LoadXML();
-        private ZENDENEX.API.URLList urlList = new ZENDENEX.API.URLList();
+        private ZENDENEX.API.http.API api = new ZENDENEX.API.http.API();
 
         private double picWidth = 180.0;
         private double contentPicWidth = 200;
@@ -164,7 +164,7 @@ namespace CalraRel.Controls
 
                 // The URL carries the picture width and the page number, so picWidth and
                 // currentPage must be final before this call.
-                url = urlList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
+                url = URLList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
 
                 // No request is sent in the designer, so the design view stays on the loading
                 // screen.
@@ -174,7 +174,7 @@ namespace CalraRel.Controls
                     {
                         // The api object is shared with the server-action call in ActionResult.
                         // Whichever delegate was assigned last receives the next response.
-                        api.APIDelegateProperty = new ZENDENEX.API.API.APIDelegate(BindContentList);
+                        api.APIDelegateProperty = new ZENDENEX.API.http.API.APIDelegate(BindContentList);
                         api.SendRequest(url);
                         //url为空或者当前网站地址表示为第一次加载时，返回按钮将清除
                         if (!isBack && !isRefresh && !isLoading)
@@ -214,7 +214,7 @@ namespace CalraRel.Controls
             }
             else
             {
-                MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                MessageBox.Show(UIControl.Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
             }
         }
         //数据绑定
@@ -222,7 +222,7 @@ namespace CalraRel.Controls
         {
             if (!string.IsNullOrEmpty(strXML))
             {
-                listInfo = loadXML.ReturnList(strXML);  //解析XML
+                listInfo = LoadXML.ReturnList(strXML);  //解析XML
                 if (listInfo != null)
                 {
                     int i = 0;
@@ -669,17 +669,17 @@ namespace CalraRel.Controls
                 {
                     // The XML could not be parsed. OK clears the view and sends the same request
                     // again.
-                    MessageBoxResult reLoadFile = MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
+                    MessageBoxResult reLoadFile = MessageBox.Show(UIControl.Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (reLoadFile == MessageBoxResult.OK)
                     {
-                        message = UIControl.UIControlShow.ReturnErrorInfo(-3);
+                        message = UIControl.Message.ReturnErrorInfo(-3);
                         _Clear = true;
                         ControlShowChange(message);
                         this.LoadListData(_actionItem);
                     }
                     else
                     {
-                        message = UIControl.UIControlShow.ReturnErrorInfo(2);
+                        message = UIControl.Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                 }
@@ -688,17 +688,17 @@ namespace CalraRel.Controls
             {
 
                 // An empty response. OK clears the view and sends the same request again.
-                MessageBoxResult re = MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBoxResult re = MessageBox.Show(UIControl.Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
                 if (re == MessageBoxResult.OK)
                 {
-                    message = UIControl.UIControlShow.ReturnErrorInfo(-4);
+                    message = UIControl.Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     _Clear = true;
                     this.LoadListData(_actionItem);
                 }
                 else
                 {
-                    message = UIControl.UIControlShow.ReturnErrorInfo(3);
+                    message = UIControl.Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }
@@ -786,7 +786,7 @@ namespace CalraRel.Controls
                 if (((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).Tag.ToString().ToLower() == "loading")
                 {
                     TextBlock btnMore = ((TextBlock)((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).FindName("more"));
-                    btnMore.Text = UIControl.UIControlShow.ReturnErrorInfo(-3);
+                    btnMore.Text = UIControl.Message.ReturnErrorInfo(-3);
                     // Tapping the "more" row itself also pages forward, just like its button.
                     currentPage++;
                     this.LoadListData(_actionItem);
@@ -796,7 +796,7 @@ namespace CalraRel.Controls
                     currentPage = 1;
                     _Clear = true;
                     _appBar.IsVisible = false;
-                    message = UIControl.UIControlShow.ReturnErrorInfo(-3);
+                    message = UIControl.Message.ReturnErrorInfo(-3);
                     ControlShowChange(message);
                     // _actionItems is indexed by the row position. This relies on _actionItems
                     // holding one entry per row in the same order as the list.
@@ -835,7 +835,7 @@ namespace CalraRel.Controls
                 // isLoading stops the page load from adding a history entry.
                 isLoading = true;
                 Button _btnMore = sender as Button;
-                _btnMore.Content = UIControl.UIControlShow.ReturnErrorInfo(-3);
+                _btnMore.Content = UIControl.Message.ReturnErrorInfo(-3);
                 currentPage++;
                 this.LoadListData(_actionItem);
             }
@@ -865,7 +865,7 @@ namespace CalraRel.Controls
                         currentPage = 1;
                         _Clear = true;
                         _appBar.IsVisible = false;
-                        message = UIControl.UIControlShow.ReturnErrorInfo(-3);
+                        message = UIControl.Message.ReturnErrorInfo(-3);
                         ControlShowChange(message);
                         this.LoadListData(action);
                         break;
@@ -875,17 +875,17 @@ namespace CalraRel.Controls
                             // The action is kept so that a failed server result can be retried
                             // with the same action.
                             _actionResult = action;
-                            url = urlList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
+                            url = URLList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
                             
-                            api.APIDelegateProperty = new ZENDENEX.API.API.APIDelegate(ActionResult);
+                            api.APIDelegateProperty = new ZENDENEX.API.http.API.APIDelegate(ActionResult);
                             api.SendRequest(url);
                         }
                         else
-                            MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                            MessageBox.Show(UIControl.Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                         break;
                     default:
                         App._ActionItem = action;
-                        UIControl.UIControlShow.PageNavigate(action, mainFrame);
+                        UIControl.PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                         break;
                 }
             }
@@ -900,7 +900,7 @@ namespace CalraRel.Controls
             mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
             if (!string.IsNullOrEmpty(strXML))
             {
-                actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
 
                 if (actionResultInfo != null)
                 {
@@ -912,7 +912,7 @@ namespace CalraRel.Controls
                             {
                                 foreach (ZENDENEX.MODEL.Basic.ActionItem actionItem in actionResultInfo.actionItems)
                                 {
-                                    UIControl.UIControlShow.PageNavigate(actionItem, mainFrame);
+                                    UIControl.PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, actionItem, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -931,7 +931,7 @@ namespace CalraRel.Controls
                         else
                         {
                             MessageBoxResult reLoadFile = MessageBox.Show(
-                                actionResultInfo.statusInfo.ReturnCode + UIControl.UIControlShow.ReturnErrorInfo(1),
+                                actionResultInfo.statusInfo.ReturnCode + UIControl.Message.ReturnErrorInfo(1),
                                 applicationName, MessageBoxButton.OKCancel);
                             if (reLoadFile == MessageBoxResult.OK)
                             {
@@ -952,10 +952,10 @@ namespace CalraRel.Controls
                     {
 
                         // The status is missing. OK reloads the current list from scratch.
-                        MessageBoxResult reLoadData = MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                        MessageBoxResult reLoadData = MessageBox.Show(UIControl.Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                         if (reLoadData == MessageBoxResult.OK)
                         {
-                            message = UIControl.UIControlShow.ReturnErrorInfo(-4);
+                            message = UIControl.Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
                             _Clear = true;
                             _appBar.IsVisible = false;
@@ -963,7 +963,7 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            message = UIControl.UIControlShow.ReturnErrorInfo(2);
+                            message = UIControl.Message.ReturnErrorInfo(2);
                             ControlShowChange(message);
                         }
                     }
@@ -971,10 +971,10 @@ namespace CalraRel.Controls
                 else
                 {
 
-                    MessageBoxResult reLoadData = MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                    MessageBoxResult reLoadData = MessageBox.Show(UIControl.Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                     if (reLoadData == MessageBoxResult.OK)
                     {
-                        message = UIControl.UIControlShow.ReturnErrorInfo(-4);
+                        message = UIControl.Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
                         _Clear = true;
                         _appBar.IsVisible = false;
@@ -982,7 +982,7 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        message = UIControl.UIControlShow.ReturnErrorInfo(2);
+                        message = UIControl.Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                 }
@@ -990,10 +990,10 @@ namespace CalraRel.Controls
             else
             {
 
-                MessageBoxResult re = MessageBox.Show(UIControl.UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBoxResult re = MessageBox.Show(UIControl.Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
                 if (re == MessageBoxResult.OK)
                 {
-                    message = UIControl.UIControlShow.ReturnErrorInfo(-4);
+                    message = UIControl.Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     _Clear = true;
                     _appBar.IsVisible = false;
@@ -1001,7 +1001,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    message = UIControl.UIControlShow.ReturnErrorInfo(3);
+                    message = UIControl.Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }

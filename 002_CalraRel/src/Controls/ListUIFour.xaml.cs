@@ -9,6 +9,9 @@ using System.Linq;
 using Microsoft.Phone.Controls;
 using ZENDENEX.MODEL.Basic;
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
+using IsolatedStorage = ZENDENEX.API.IsolatedStorage;
 using ZENDENEX.MODEL;
 using System.IO.IsolatedStorage;
 using System.Collections.Generic;
@@ -36,7 +39,7 @@ namespace CalraRel.Controls
         private double marginBottom = 40;
         private Style smallTitleStyle = null;   //以小字显示的文本样式
         private Style summaryStyle = null;
-        private string message = UIControlShow.ReturnErrorInfo(-3);
+        private string message = Message.ReturnErrorInfo(-3);
         private string applicationName = string.Empty; //应用程序的名称
         private PhoneApplicationFrame mainFrame = App.Current.RootVisual as PhoneApplicationFrame;
         private IsolatedStorage isolatedStorage = new IsolatedStorage();
@@ -44,11 +47,9 @@ namespace CalraRel.Controls
         /// <summary>
         /// 作用是解析列表内容
         /// </summary>
-        private LoadXML loadXML = new LoadXML();
         /// <summary>
         /// 作用是获取URL
         /// </summary>
-        private URLList urlList = new URLList();
         private double picWidth = 64;
         private double contentPicWidth = 200;
 
@@ -171,7 +172,7 @@ namespace CalraRel.Controls
                 applicationName = Application.Current.Resources["ApplicationName"].ToString();
                 // picWidth is sent as the picture size, and the UIControl value is appended to the
                 // action parameters.
-                url = urlList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)this.picWidth, _actionItem.ActionParam+"&UIControl="+_actionItem.UIControl, currentPage);
+                url = URLList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)this.picWidth, _actionItem.ActionParam+"&UIControl="+_actionItem.UIControl, currentPage);
 
                 // No request is sent in the designer.
                 if (!DesignerProperties.IsInDesignTool)
@@ -220,7 +221,7 @@ namespace CalraRel.Controls
             else
             {
                 // Without a network connection nothing changes; only a message is shown.
-                MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
             }
             #endregion
         }
@@ -233,7 +234,7 @@ namespace CalraRel.Controls
             #region 方法内容
             if (!string.IsNullOrEmpty(strXML))
             {
-                listInfo = loadXML.ReturnList(strXML);
+                listInfo = LoadXML.ReturnList(strXML);
                 if (listInfo != null)
                 {
                     #region 列表操作
@@ -525,7 +526,7 @@ namespace CalraRel.Controls
                                         // The content picture is requested at contentPicWidth
                                         // (200) and shown without stretching inside a square 200
                                         // by 200 button.
-                                        img.Source = new BitmapImage(new Uri(urlList.ImageShowURL(cItem.ImgURL, 0, (int)contentPicWidth, string.Empty, 0), UriKind.RelativeOrAbsolute));
+                                        img.Source = new BitmapImage(new Uri(URLList.ImageShowURL(cItem.ImgURL, 0, (int)contentPicWidth, string.Empty, 0), UriKind.RelativeOrAbsolute));
                                         btnUri.Content = img;
                                         picPanelContent.Children.Add(btnUri);
                                         
@@ -629,7 +630,7 @@ namespace CalraRel.Controls
                                         StackPanel itemPanel = new StackPanel();
                                         itemPanel.Width = contentPicWidth;
                                         Image img = new Image();
-                                        img.Source = new BitmapImage(new Uri(urlList.ImageShowURL(lItem.ImgURL, 0, (int)contentPicWidth, string.Empty, 0), UriKind.RelativeOrAbsolute));
+                                        img.Source = new BitmapImage(new Uri(URLList.ImageShowURL(lItem.ImgURL, 0, (int)contentPicWidth, string.Empty, 0), UriKind.RelativeOrAbsolute));
                                         itemPanel.Children.Add(img);
                                         picPanelContent.Children.Add(itemPanel);
                                         panelContent.Children.Add(picPanelContent);
@@ -805,17 +806,17 @@ namespace CalraRel.Controls
                     #region 解析出异常
                     // The reply could not be parsed into a list; OK clears and reloads the same
                     // action, Cancel leaves the error text on the loading panel.
-                    MessageBoxResult R1=MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
+                    MessageBoxResult R1=MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (R1 == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
                         _Clear = true;
                         ControlShowChange(message);
                         LoadListData(_actionItem); 
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                     #endregion
@@ -826,17 +827,17 @@ namespace CalraRel.Controls
             {
                 // An empty reply is offered a retry the same way as a parse failure, with a
                 // different message.
-                MessageBoxResult R2=MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
+                MessageBoxResult R2=MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
                 if (R2 == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     _Clear = true;
                     ControlShowChange(message);
                     LoadListData(_actionItem); 
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }
@@ -948,7 +949,7 @@ namespace CalraRel.Controls
                     Button btnMore = (this.itemList.Items[this.itemList.SelectedIndex] as ListBoxItem).FindName("more") as Button;
                     if (btnMore != null)
                     {
-                        btnMore.Content = UIControlShow.ReturnErrorInfo(-3);
+                        btnMore.Content = Message.ReturnErrorInfo(-3);
                     }
                     
                     // currentPage is increased before the request because LoadListData builds the
@@ -962,7 +963,7 @@ namespace CalraRel.Controls
                     currentPage = 1;
                     _Clear = true;
                     _appBar.IsVisible = false;
-                    message = UIControlShow.ReturnErrorInfo(-3);
+                    message = Message.ReturnErrorInfo(-3);
                     ControlShowChange(message);
                     // The selected row index is used directly as an index into _actionItems, so an
                     // entry must be added to _actionItems for each "L" row, in the same order and
@@ -1017,7 +1018,7 @@ namespace CalraRel.Controls
                 // after the bind.
                 this.isLoading = true;
                 Button btnMore = sender as Button;
-                btnMore.Content = UIControlShow.ReturnErrorInfo(-3);
+                btnMore.Content = Message.ReturnErrorInfo(-3);
                 // The page number goes up before the load so the URL asks for the next page.
                 currentPage++;
                 LoadListData(action);
@@ -1057,7 +1058,7 @@ namespace CalraRel.Controls
                         currentPage = 1;
                         _Clear=true;
                         _appBar.IsVisible=false;
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
                         ControlShowChange(message);
                         LoadListData(action);
                         break;
@@ -1072,7 +1073,7 @@ namespace CalraRel.Controls
                         if (NetConnection.HaveConnection())
                         {
                                 _actionResult=action;
-                                url= urlList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
+                                url= URLList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
                                 // The shared API object now sends its reply to the action-result
                                 // handler instead of BindContentList; each list load sets its own
                                 // handler again.
@@ -1081,7 +1082,7 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                            MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                         }
 
                         break;
@@ -1092,7 +1093,7 @@ namespace CalraRel.Controls
                     default:
                     {
                         #region 页面跳转
-                        UIControlShow.PageNavigate(action, mainFrame);
+                        PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                         break;
                         #endregion
                     }
@@ -1110,7 +1111,7 @@ namespace CalraRel.Controls
             mainFrame = App.Current.RootVisual as PhoneApplicationFrame;
             if(!string.IsNullOrEmpty(strXML))
             {
-                actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
                 if(actionResultInfo!=null)
                 {
                     if (actionResultInfo.statusInfo != null)
@@ -1123,7 +1124,7 @@ namespace CalraRel.Controls
                                 // order.
                                 foreach (ActionItem action in actionResultInfo.actionItems)
                                 {
-                                    UIControlShow.PageNavigate(action, mainFrame);
+                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -1142,7 +1143,7 @@ namespace CalraRel.Controls
                         else
                         {
                             #region 返回失败操作内容
-                             MessageBoxResult R1= MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + UIControlShow.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
+                             MessageBoxResult R1= MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + Message.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
                              if (R1 == MessageBoxResult.OK)
                              {
                                  message = actionResultInfo.statusInfo.ReturnCode;
@@ -1164,10 +1165,10 @@ namespace CalraRel.Controls
                         #region 解析异常XML
                         // The dialog shows only OK here, so the cancel branch below is reached
                         // only when the dialog returns something other than OK.
-                        MessageBoxResult R2= MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                        MessageBoxResult R2= MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                         if (R2 == MessageBoxResult.OK)
                         {
-                            message = UIControlShow.ReturnErrorInfo(-4);
+                            message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
                             _Clear = true;
                             _appBar.IsVisible = false;
@@ -1175,7 +1176,7 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            message = UIControlShow.ReturnErrorInfo(2);
+                            message = Message.ReturnErrorInfo(2);
                             ControlShowChange(message);
                         }
                         #endregion
@@ -1184,10 +1185,10 @@ namespace CalraRel.Controls
                 else
                 {
                     #region 解析出异常
-                    MessageBoxResult R2= MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                    MessageBoxResult R2= MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                     if (R2 == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-4);
+                        message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
                         _Clear = true;
                         _appBar.IsVisible = false;
@@ -1195,7 +1196,7 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                     #endregion
@@ -1205,10 +1206,10 @@ namespace CalraRel.Controls
             {
                 #region 请求异常
                   // An empty reply is treated as a failed request; OK reloads the current list.
-                  MessageBoxResult R3= MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                  MessageBoxResult R3= MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
                 if (R3 == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     _Clear = true;
                     _appBar.IsVisible = false;
@@ -1216,7 +1217,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
                 #endregion

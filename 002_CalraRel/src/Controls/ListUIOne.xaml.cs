@@ -13,6 +13,9 @@ using ZENDENEX.MODEL;
 using ZENDENEX.MODEL.Basic;
 using ZENDENEX.FUNC;
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
+using IsolatedStorage = ZENDENEX.API.IsolatedStorage;
 using CalraRel.Controls.UIControl;
 using System.ComponentModel;
 namespace CalraRel.Controls
@@ -42,12 +45,10 @@ namespace CalraRel.Controls
 
         #region 得到URL数据
         private string url = string.Empty;
-        private string message = UIControlShow.ReturnErrorInfo(-3);
+        private string message = Message.ReturnErrorInfo(-3);
         private string applicationName = string.Empty;
         private IsolatedStorage isolatedStorage = new IsolatedStorage();
         private API api = new API();
-        private LoadXML loadXML = new LoadXML();
-        private URLList urlList = new URLList();
         private ActionItem _actionResult;
         private double picWidth = 150;
         private double marginTop = 0d;
@@ -98,7 +99,7 @@ namespace CalraRel.Controls
 
                 _actionItem = actionItem;
                 applicationName = Application.Current.Resources["ApplicationName"].ToString();
-                url = urlList.ListURL(_actionItem.ActionID,
+                url = URLList.ListURL(_actionItem.ActionID,
                                       _actionItem.SourceID,
                                       _actionItem.ZID,
                                       Convert.ToInt32(picWidth),
@@ -157,7 +158,7 @@ namespace CalraRel.Controls
             }
             else
             {
-                MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
             }
         }
 
@@ -213,7 +214,7 @@ namespace CalraRel.Controls
         {
             if (!string.IsNullOrEmpty(strXML))
             {
-                listInfo = loadXML.ReturnList(strXML);
+                listInfo = LoadXML.ReturnList(strXML);
                 if (listInfo != null)
                 {
                     // Counts app bar buttons as they are added. The refresh and back buttons each
@@ -627,17 +628,17 @@ namespace CalraRel.Controls
                     MessageBoxResult result;
                     // Parsing failed. OK retries from a cleared canvas on the same page number;
                     // Cancel leaves the error shown.
-                    result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
+                    result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
                         _Clear = true;
                         ControlShowChange(message);
                         LoadListData(_actionItem);
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
 
@@ -646,17 +647,17 @@ namespace CalraRel.Controls
             else
             {
                 MessageBoxResult result;
-                result = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
+                result = MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     _Clear = true;
                     ControlShowChange(message);
                     LoadListData(_actionItem);
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }
@@ -758,7 +759,7 @@ namespace CalraRel.Controls
             {
                 isLoading = true;
                 Button butLoading = sender as Button;
-                butLoading.Content = UIControlShow.ReturnErrorInfo(-3);
+                butLoading.Content = Message.ReturnErrorInfo(-3);
                 this.currentPage++;
                 LoadListData(action);
             }
@@ -786,7 +787,7 @@ namespace CalraRel.Controls
                             currentPage = 1;
                             _Clear = true;
                             this._appBar.IsVisible = false;
-                            message = UIControlShow.ReturnErrorInfo(-3);
+                            message = Message.ReturnErrorInfo(-3);
                             ControlShowChange(message);
                             LoadListData(action);
                         }
@@ -798,7 +799,7 @@ namespace CalraRel.Controls
                             {
                                 _actionResult = action;
 
-                                url = urlList.actionResultURL(action.ZID,
+                                url = URLList.actionResultURL(action.ZID,
                                     action.ActionID,
                                     action.SourceID,
                                     action.ActionParam);
@@ -809,7 +810,7 @@ namespace CalraRel.Controls
                             }
                             else
                             {
-                                MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                                MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                             } 
                             #endregion
                         }
@@ -817,7 +818,7 @@ namespace CalraRel.Controls
                     default:
                         {
 
-                            UIControlShow.PageNavigate(action, mainFrame);
+                            PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
 
                         }
                         break;
@@ -839,7 +840,7 @@ namespace CalraRel.Controls
             mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
             if (!string.IsNullOrEmpty(strXML))
             {
-                actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
                 if (actionResultInfo != null)
                 {
                     if (actionResultInfo.statusInfo != null)
@@ -850,7 +851,7 @@ namespace CalraRel.Controls
                             {
                                 foreach (ActionItem action in actionResultInfo.actionItems)
                                 {
-                                    UIControlShow.PageNavigate(action, mainFrame);
+                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -870,7 +871,7 @@ namespace CalraRel.Controls
                         {
                             // A failed status shows the server code with a retry prompt. Both
                             // choices leave the control in the error state, and OK also resends.
-                            MessageBoxResult result = MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + UIControlShow.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
+                            MessageBoxResult result = MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + Message.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
                             if (result == MessageBoxResult.OK)
                             {
                                 message = actionResultInfo.statusInfo.ReturnCode;
@@ -890,10 +891,10 @@ namespace CalraRel.Controls
                     {
                         // A missing status is treated like a parse failure: OK reloads the current
                         // list from scratch.
-                        MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                        MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                         if (result == MessageBoxResult.OK)
                         {
-                            message = UIControlShow.ReturnErrorInfo(-4);
+                            message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
                             this._appBar.IsVisible = false;
                             _Clear = true;
@@ -901,17 +902,17 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            message = UIControlShow.ReturnErrorInfo(2);
+                            message = Message.ReturnErrorInfo(2);
                             ControlShowChange(message);
                         }
                     }
                 }
                 else
                 {
-                    MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                    MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                     if (result == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-4);
+                        message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
                         this._appBar.IsVisible = false;
                         _Clear = true;
@@ -919,17 +920,17 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                 }
             }
             else
             {
-                MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
                 if (result == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     this._appBar.IsVisible = false;
                     _Clear = true;
@@ -937,7 +938,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }

@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Microsoft.Phone.Controls;
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
 using ZENDENEX.MODEL;
 using ZENDENEX.MODEL.Basic;
 using ZENDENEX.FUNC;
@@ -52,7 +54,7 @@ namespace CalraRel.Controls
         /// continue the layout.
         /// </summary>
         private double channelMarginTop = 0;//Canvas上下间隔
-        private string message = UIControlShow.ReturnErrorInfo(-3);
+        private string message = Message.ReturnErrorInfo(-3);
         private bool isBack = false;//是否点击返回按钮
         private bool isRefresh = false;//是否点击刷新按钮
         private string applicationName = string.Empty;
@@ -61,10 +63,8 @@ namespace CalraRel.Controls
         /// <summary>
         /// 获取接口数据
         /// </summary>
-        ZENDENEX.API.API api = new ZENDENEX.API.API();
-        ZENDENEX.API.LoadXML loadXML = new LoadXML();
+        ZENDENEX.API.http.API api = new ZENDENEX.API.http.API();
         ZENDENEX.API.IsolatedStorage isolatedStorage = new ZENDENEX.API.IsolatedStorage();
-        ZENDENEX.API.URLList urlList = new ZENDENEX.API.URLList();
         double picWidth = 150;//频道图片大小
         double channelImageWidth = 230;
         double channelImageHeight = 350;
@@ -191,7 +191,7 @@ namespace CalraRel.Controls
                 // The request URL carries the current page, the picture size as an integer and the
                 // UIControl value appended to ActionParam, so the same action asks for a different
                 // page whenever currentPage changes.
-                this.url = urlList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
+                this.url = URLList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
                 // Skipped in the design tool so that the designer never sends a request or edits
                 // the history.
                 if (!DesignerProperties.IsInDesignTool)
@@ -203,7 +203,7 @@ namespace CalraRel.Controls
                         // each send. ActionResult(ActionItem) points it at the action-result
                         // handler, and any response after that goes to whichever handler was set
                         // last.
-                        this.api.APIDelegateProperty = new ZENDENEX.API.API.APIDelegate(BindContentList);
+                        this.api.APIDelegateProperty = new ZENDENEX.API.http.API.APIDelegate(BindContentList);
                         this.api.SendRequest(url);
                         //获取回退导航
                         if (!this.isBack && !this.isRefresh && !this.isLoading)
@@ -240,7 +240,7 @@ namespace CalraRel.Controls
             }
             else
             {
-                MessageBox.Show(UIControlShow.ReturnErrorInfo(0), this.applicationName, MessageBoxButton.OK);
+                MessageBox.Show(Message.ReturnErrorInfo(0), this.applicationName, MessageBoxButton.OK);
             }
         }
         #endregion
@@ -255,7 +255,7 @@ namespace CalraRel.Controls
             if (!string.IsNullOrEmpty(strXML))
             {
                 //调用静态读取XML数据
-                this.listInfo = loadXML.ReturnList(strXML);
+                this.listInfo = LoadXML.ReturnList(strXML);
                 //判断字符是否为空
                 if (this.listInfo != null)
                 {
@@ -690,17 +690,17 @@ namespace CalraRel.Controls
                 {
                     // A response that cannot be parsed offers a full reload of the same action.
                     // Cancel leaves the error on screen.
-                    MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OKCancel);
+                    MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
-                        this.message = UIControlShow.ReturnErrorInfo(-3);
+                        this.message = Message.ReturnErrorInfo(-3);
                         this._Clear = true;
                         this.ControlShowChange(this.message);
                         this.LoadListData(this._actionItem);
                     }
                     else
                     {
-                        this.message = UIControlShow.ReturnErrorInfo(2);
+                        this.message = Message.ReturnErrorInfo(2);
                         this.ControlShowChange(this.message);
                     }
                 }
@@ -709,17 +709,17 @@ namespace CalraRel.Controls
             {
                 // The same choice is offered when the response is empty, with a different loading
                 // text for the retry.
-                MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), this.applicationName, MessageBoxButton.OKCancel);
+                MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(3), this.applicationName, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
-                    this.message = UIControlShow.ReturnErrorInfo(-4);
+                    this.message = Message.ReturnErrorInfo(-4);
                     this._Clear = true;
                     this.ControlShowChange(this.message);
                     this.LoadListData(this._actionItem);
                 }
                 else
                 {
-                    this.message = UIControlShow.ReturnErrorInfo(3);
+                    this.message = Message.ReturnErrorInfo(3);
                     this.ControlShowChange(this.message);
                 }
             }
@@ -795,7 +795,7 @@ namespace CalraRel.Controls
                 // out of the history. The button shows the loading text until the bind removes it.
                 this.isLoading = true;
                 Button more = sender as Button;
-                more.Content =UIControlShow.ReturnErrorInfo(-3);
+                more.Content =Message.ReturnErrorInfo(-3);
                 this.currentPage = this.currentPage + 1;
                 this.LoadListData(actionItem);
             }
@@ -825,7 +825,7 @@ namespace CalraRel.Controls
                     case 1: this.currentPage = 1;//第一页
                         this._Clear = true;
                         this._appBar.IsVisible = false;
-                        this.message = UIControlShow.ReturnErrorInfo(-3);
+                        this.message = Message.ReturnErrorInfo(-3);
                         this.ControlShowChange(this.message);
                         this.LoadListData(action);
                         break;
@@ -836,16 +836,16 @@ namespace CalraRel.Controls
                             // The action is remembered so that a failure can retry it and the
                             // ActionID check below can decide whether to reload.
                             this._actionResult = action;
-                            this.url = urlList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
-                            this.api.APIDelegateProperty = new ZENDENEX.API.API.APIDelegate(ActionResult);
+                            this.url = URLList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
+                            this.api.APIDelegateProperty = new ZENDENEX.API.http.API.APIDelegate(ActionResult);
                             this.api.SendRequest(url);
                         }
                         else
                         {
-                            MessageBox.Show(UIControlShow.ReturnErrorInfo(0), this.applicationName, MessageBoxButton.OK);
+                            MessageBox.Show(Message.ReturnErrorInfo(0), this.applicationName, MessageBoxButton.OK);
                         }
                         break;
-                    default: UIControlShow.PageNavigate(action, this.mainFrame);
+                    default: PageNavigation.PageNavigate(this.mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                         break;
                 }
             }
@@ -856,7 +856,7 @@ namespace CalraRel.Controls
             this.mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
             if (!string.IsNullOrEmpty(strXML))
             {
-                this.actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                this.actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
                 if (this.actionResultInfo != null)
                 {
                     if (this.actionResultInfo.statusInfo != null)
@@ -870,7 +870,7 @@ namespace CalraRel.Controls
                                 // actions come back, the status text is shown instead.
                                 foreach (ActionItem actionItem in this.actionResultInfo.actionItems)
                                 {
-                                    UIControlShow.PageNavigate(actionItem, this.mainFrame);
+                                    PageNavigation.PageNavigate(this.mainFrame.Content as PhoneApplicationPage, actionItem, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -891,7 +891,7 @@ namespace CalraRel.Controls
                         {
                             // Choosing OK sends the same remembered action again. Cancel leaves
                             // the error text on the loading view.
-                            MessageBoxResult result = MessageBox.Show(this.actionResultInfo.statusInfo.ReturnCode + UIControlShow.ReturnErrorInfo(1), this.applicationName, MessageBoxButton.OKCancel);
+                            MessageBoxResult result = MessageBox.Show(this.actionResultInfo.statusInfo.ReturnCode + Message.ReturnErrorInfo(1), this.applicationName, MessageBoxButton.OKCancel);
                             if (result == MessageBoxResult.OK)
                             {
                                 this.message = this.actionResultInfo.statusInfo.ReturnCode;
@@ -907,10 +907,10 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OK);
+                        MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OK);
                         if (result == MessageBoxResult.OK)
                         {
-                            this.message = UIControlShow.ReturnErrorInfo(-4);
+                            this.message = Message.ReturnErrorInfo(-4);
                             this.ControlShowChange(this.message);
                             this._Clear = true;
                             this._appBar.IsVisible = false;
@@ -918,17 +918,17 @@ namespace CalraRel.Controls
                         }
                         else
                         {
-                            this.message = UIControlShow.ReturnErrorInfo(2);
+                            this.message = Message.ReturnErrorInfo(2);
                             this.ControlShowChange(this.message);
                         }
                     }
                 }
                 else
                 {
-                    MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OK);
+                    MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), this.applicationName, MessageBoxButton.OK);
                     if (result == MessageBoxResult.OK)
                     {
-                        this.message = UIControlShow.ReturnErrorInfo(-4);
+                        this.message = Message.ReturnErrorInfo(-4);
                         this.ControlShowChange(this.message);
                         this._Clear = true;
                         this._appBar.IsVisible = false;
@@ -936,17 +936,17 @@ namespace CalraRel.Controls
                     }
                     else
                     {
-                        this.message = UIControlShow.ReturnErrorInfo(2);
+                        this.message = Message.ReturnErrorInfo(2);
                         this.ControlShowChange(this.message);
                     }
                 }
             }
             else
             {
-                MessageBoxResult result = MessageBox.Show(UIControlShow.ReturnErrorInfo(3), this.applicationName, MessageBoxButton.OK);
+                MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(3), this.applicationName, MessageBoxButton.OK);
                 if (result == MessageBoxResult.OK)
                 {
-                    this.message = UIControlShow.ReturnErrorInfo(-4);
+                    this.message = Message.ReturnErrorInfo(-4);
                     this.ControlShowChange(this.message);
                     this._Clear = true;
                     this._appBar.IsVisible = false;
@@ -954,7 +954,7 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    this.message = UIControlShow.ReturnErrorInfo(3);
+                    this.message = Message.ReturnErrorInfo(3);
                     this.ControlShowChange(this.message);
                 }
             }

@@ -7,6 +7,9 @@ using System.ComponentModel;
 using ZENDENEX.MODEL.Basic;
 using CalraRel.Controls.UIControl;
 using ZENDENEX.API;
+using ZENDENEX.API.http;
+using ZENDENEX.API.objects;
+using IsolatedStorage = ZENDENEX.API.IsolatedStorage;
 using ZENDENEX.FUNC;
 using ZENDENEX.MODEL;
 using System.Collections.Generic;
@@ -86,16 +89,14 @@ namespace CalraRel.Controls
 
         // 初始化类的对象
         private API api = new API();
-        private LoadXML loadXML = new LoadXML();
         private IsolatedStorage isolatedStorage = new IsolatedStorage();
-        private URLList urlList = new URLList();
 
         // 绑定内容的参数
         private string url = string.Empty;
         /// <summary>
         /// Starts as the "loading" text, so the loading panel shows it before the first response.
         /// </summary>
-        private string message = UIControlShow.ReturnErrorInfo(-3);
+        private string message = Message.ReturnErrorInfo(-3);
         /// <summary>
         /// Sent to the service as the requested picture width and also used as the channel image
         /// height.
@@ -252,7 +253,7 @@ namespace CalraRel.Controls
                 applicationName = System.Windows.Application.Current.Resources["ApplicationName"].ToString();
                 // The page number is part of the URL, so currentPage must be set before this call.
                 // The "more" handler increments it first for that reason.
-                url = urlList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
+                url = URLList.ListURL(_actionItem.ActionID, _actionItem.SourceID, _actionItem.ZID, (int)picWidth, _actionItem.ActionParam + "&UIControl=" + _actionItem.UIControl, currentPage);
 
                 // No request is made inside the designer.
                 if (!DesignerProperties.IsInDesignTool)
@@ -305,7 +306,7 @@ namespace CalraRel.Controls
             }
             else
             {
-                System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                System.Windows.MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
             }
         }
 
@@ -319,7 +320,7 @@ namespace CalraRel.Controls
             // the same action with _clear set; Cancel leaves the error on the loading panel.
             if (!string.IsNullOrEmpty(strXML))
             {
-                listInfo = loadXML.ReturnList(strXML);
+                listInfo = LoadXML.ReturnList(strXML);
                 if (listInfo != null)
                 {
                     int barCounter = 0;
@@ -722,34 +723,34 @@ namespace CalraRel.Controls
                 }
                 else
                 {
-                    MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
+                    MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (resultMessageBox == MessageBoxResult.OK)
                     {
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
                         _clear = true;
                         ControlShowChange(message);
                         LoadListData(this._actionItem);
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                 }
             }
             else
             {
-                MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
+                MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OKCancel);
                 if (resultMessageBox == MessageBoxResult.OK)
                 {
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     _clear = true;
                     ControlShowChange(message);
                     LoadListData(this._actionItem);
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }
@@ -874,7 +875,7 @@ namespace CalraRel.Controls
                 isLoading = true;
                 this._appBar.IsVisible = false;
                 Button btnTemp = sender as Button;
-                btnTemp.Content = UIControlShow.ReturnErrorInfo(-3);
+                btnTemp.Content = Message.ReturnErrorInfo(-3);
                 currentPage += 1;
                 LoadListData(item);
             }
@@ -901,7 +902,7 @@ namespace CalraRel.Controls
                         this._appBar.IsVisible = false;
                         this.currentPage = 1;
                         _clear = true;
-                        message = UIControlShow.ReturnErrorInfo(-3);
+                        message = Message.ReturnErrorInfo(-3);
                         ControlShowChange(message);
                         LoadListData(action);
                         break;
@@ -909,18 +910,18 @@ namespace CalraRel.Controls
                         if (NetConnection.HaveConnection())
                         {
                             _actionResult = action;
-                            url = urlList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
+                            url = URLList.actionResultURL(action.ZID, action.ActionID, action.SourceID, action.ActionParam);
 
                             api.APIDelegateProperty = ActionResult;
                             api.SendRequest(url);
                         }
                         else
                         {
-                            System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
+                            System.Windows.MessageBox.Show(Message.ReturnErrorInfo(0), applicationName, MessageBoxButton.OK);
                         }
                         break;
                     default:
-                        UIControlShow.PageNavigate(action, mainFrame);
+                        PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                         break;
                 }
             }
@@ -936,7 +937,7 @@ namespace CalraRel.Controls
             mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
             if (!string.IsNullOrEmpty(strXML))
             {
-                actionResultInfo = loadXML.ReturnActionResultInfo(strXML);
+                actionResultInfo = LoadXML.ReturnActionResultInfo(strXML);
 
                 if (actionResultInfo != null)
                 {
@@ -951,7 +952,7 @@ namespace CalraRel.Controls
                             {
                                 foreach (ActionItem actionBack in actionResultInfo.actionItems)
                                 {
-                                    UIControlShow.PageNavigate(actionBack, mainFrame);
+                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, actionBack, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
@@ -971,7 +972,7 @@ namespace CalraRel.Controls
                         {
                             // On a failed status, OK retries the same action through _actionResult
                             // and Cancel leaves the error shown.
-                            MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + UIControlShow.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
+                            MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(actionResultInfo.statusInfo.ReturnCode + Message.ReturnErrorInfo(1), applicationName, MessageBoxButton.OKCancel);
                             if (resultMessageBox == MessageBoxResult.OK)
                             {
                                 message = actionResultInfo.statusInfo.ReturnCode;
@@ -990,54 +991,54 @@ namespace CalraRel.Controls
                     {
                         // These alerts have only an OK button, so this branch always reloads the
                         // list; the Cancel branch never runs.
-                        MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                        MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                         if (resultMessageBox == MessageBoxResult.OK)
                         {
                             this._appBar.IsVisible = false;
-                            message = UIControlShow.ReturnErrorInfo(-4);
+                            message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
                             _clear = true;
                             LoadListData(this._actionItem);
                         }
                         else
                         {
-                            message = UIControlShow.ReturnErrorInfo(2);
+                            message = Message.ReturnErrorInfo(2);
                             ControlShowChange(message);
                         }
                     }
                 }
                 else
                 {
-                    MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
+                    MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OK);
                     if (resultMessageBox == MessageBoxResult.OK)
                     {
                         this._appBar.IsVisible = false;
-                        message = UIControlShow.ReturnErrorInfo(-4);
+                        message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
                         _clear = true;
                         LoadListData(this._actionItem);
                     }
                     else
                     {
-                        message = UIControlShow.ReturnErrorInfo(2);
+                        message = Message.ReturnErrorInfo(2);
                         ControlShowChange(message);
                     }
                 }
             }
             else
             {
-                MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(UIControlShow.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBoxResult resultMessageBox = System.Windows.MessageBox.Show(Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
                 if (resultMessageBox == MessageBoxResult.OK)
                 {
                     this._appBar.IsVisible = false;
-                    message = UIControlShow.ReturnErrorInfo(-4);
+                    message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     _clear = true;
                     LoadListData(this._actionItem);
                 }
                 else
                 {
-                    message = UIControlShow.ReturnErrorInfo(3);
+                    message = Message.ReturnErrorInfo(3);
                     ControlShowChange(message);
                 }
             }

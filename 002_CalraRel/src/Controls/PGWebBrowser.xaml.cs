@@ -177,7 +177,7 @@ namespace CalraRel.Controls
  
             if (IsBrowserInitialized == true) return;
 
-            this.domStorageHelper = new DOMStorageHelper(this.CordovaBrowser);
+            this.domStorageHelper = new WP7CordovaClassLib.DOMStorageHelper(this.CordovaBrowser);
 
             try
             {

@@ -66,7 +66,7 @@ namespace CalraRel.Controls
         private void wbOriginal_Navigating(object sender, NavigatingEventArgs e)
         {
             _loading.Visibility = Visibility.Visible;
-            _loading.ErrorMessage = CalraRel.Controls.UIControl.UIControlShow.ReturnErrorInfo(-7);
+            _loading.ErrorMessage = CalraRel.Controls.UIControl.Message.ReturnErrorInfo(-7);
             _loading.LoadText();
             this.wbOriginal.Visibility = Visibility.Collapsed;
         }

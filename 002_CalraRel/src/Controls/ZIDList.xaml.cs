@@ -8,7 +8,6 @@ using ZENDENEX.MODEL;
 
 using System.Windows.Media.Imaging;
 using ZENDENEX.FUNC;
-using ZENDENEX.FUNC.JsonFactory;
 using System.Runtime.Serialization.Json;
 using ZENDENEX.API;
 using CalraRel.Controls.UIControl;
@@ -103,7 +102,7 @@ namespace CalraRel.Controls
                 // item does nothing.
                 if (item != null && item.ationItems != null && item.ationItems.Count > 0)
                 {
-                    UIControlShow.ActionNavigate(item, mainFrame);
+                    PageNavigation.ActionNavigate(mainFrame.Content as PhoneApplicationPage, item, mainFrame.CurrentSource.OriginalString);
                 }
             }
 

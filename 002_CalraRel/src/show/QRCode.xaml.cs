@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
@@ -256,6 +257,14 @@ namespace CalraRel.show
         {
             base.OnBackKeyPress(e);
             _timer.Stop();
+        }
+
+        protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
+        {
+            // Leaving the page (to the shared item, or back) stops the scan and releases the camera.
+            _timer.Stop();
+            _photoCamera.Dispose();
+            base.OnNavigatedFrom(e);
         }
     }
 }

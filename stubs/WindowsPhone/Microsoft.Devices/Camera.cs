@@ -25,6 +25,11 @@ namespace Microsoft.Devices
         /// <summary>The sensor's angle to the portrait screen; the phone's back camera reports 90.</summary>
         public double Orientation { get; protected set; }
 
+        /// <summary>Releases the camera; this one holds nothing to release.</summary>
+        public void Dispose()
+        {
+        }
+
         protected void RaiseInitialized()
         {
             EventHandler<CameraOperationCompletedEventArgs> initialized = Initialized;

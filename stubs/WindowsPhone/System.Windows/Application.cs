@@ -27,6 +27,13 @@ namespace System.Windows
             get { return current; }
         }
 
+        /// <summary>A package file of the app (a resource of its assembly named by the file's path), or null.</summary>
+        public static System.Windows.Resources.StreamResourceInfo GetResourceStream(Uri uriResource)
+        {
+            System.IO.Stream stream = current.GetType().Assembly.GetManifestResourceStream(uriResource.OriginalString.Replace('\\', '/'));
+            return stream == null ? null : new System.Windows.Resources.StreamResourceInfo(stream, null);
+        }
+
         public SilverlightHost Host
         {
             get { return host; }

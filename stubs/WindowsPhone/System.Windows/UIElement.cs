@@ -65,6 +65,26 @@ namespace System.Windows
 
         public event EventHandler<System.Windows.Input.GestureEventArgs> Tap;
 
+        public event EventHandler<System.Windows.Input.GestureEventArgs> DoubleTap;
+
+        public event EventHandler<System.Windows.Input.GestureEventArgs> Hold;
+
+        public event EventHandler<System.Windows.Input.ManipulationStartedEventArgs> ManipulationStarted;
+
+        public event EventHandler<System.Windows.Input.ManipulationDeltaEventArgs> ManipulationDelta;
+
+        public event EventHandler<System.Windows.Input.ManipulationCompletedEventArgs> ManipulationCompleted;
+
+        public event System.Windows.Input.MouseButtonEventHandler MouseLeftButtonDown;
+
+        public event System.Windows.Input.MouseButtonEventHandler MouseLeftButtonUp;
+
+        public event System.Windows.Input.MouseEventHandler MouseMove;
+
+        public event RoutedEventHandler GotFocus;
+
+        public event System.Windows.Input.KeyEventHandler KeyUp;
+
         /// <summary>The phone taps this element.</summary>
         internal void RaiseTap()
         {

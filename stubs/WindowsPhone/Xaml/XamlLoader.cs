@@ -137,7 +137,7 @@ namespace WindowsPhone.Xaml
                 int dot = name.IndexOf('.');
                 if (dot > 0)
                 {
-                    XNamespace ns = attribute.Name.Namespace == XNamespace.None ? element.Name.Namespace : attribute.Name.Namespace;
+                    XNamespace ns = attribute.Name.Namespace == XNamespace.None ? element.GetDefaultNamespace() : attribute.Name.Namespace;
                     SetAttached(ResolveType(ns + name.Substring(0, dot), context), name.Substring(dot + 1), instance,
                         Value(attribute.Value, null, context), context);
                     continue;

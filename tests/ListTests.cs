@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using CalraRel.Controls;
+using CalraRel.Controls.UIControl;
+using PhoneHost;
+using Xunit;
+using ZENDENEX.MODEL.Basic;
+
+namespace CalraRel.Tests
+{
+    /// <summary>
+    /// Lists (ActionType 1) as PageNavigation opens them on ShowList, hosted by ListGrid in the style the
+    /// action's UIControl names; "我追" and "设置" through the same host.
+    /// </summary>
+    [Collection("server")]
+    public class ListTests
+    {
+        public ListTests(ServerFixture server)
+        {
+        }
+
+        private static Phone OpenList(long actionID, int uiControl)
+        {
+            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            ActionItem action = new ActionItem();
+            action.ActionID = actionID;
+            action.ActionType = 1;
+            action.UIControl = uiControl;
+            Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, action, "/MainPage.xaml"));
+            phone.Wait();
+            return phone;
+        }
+
+        [Fact]
+        public void ListPagesOnRunsRowAndServerActionsAndBackReturns()
+        {
+            Phone phone = OpenList(201, 0);
+            string screen = phone.Screen();
+            Assert.Contains("TextBlock: 新闻", screen);
+            Assert.Contains("TextBlock: 城市公园开放", screen);
+            Assert.DoesNotContain("天气转暖", screen);
+            Assert.Contains("bar: [刷新] [签到]", screen);
+
+            phone.Tap("更多>>");
+            phone.Wait();
+            screen = phone.Screen();
+            Assert.Contains("TextBlock: 城市公园开放", screen);
+            Assert.Contains("TextBlock: 天气转暖", screen);
+
+            phone.Bar("签到");
+            phone.Wait();
+            Assert.Contains("签到成功", phone.Screen());
+            phone.Tap("收藏");
+            phone.Wait();
+            Assert.Contains("收藏成功", phone.Screen());
+
+            phone.Tap("国际航线增加");
+            phone.Wait();
+            Assert.StartsWith("/show/ShowContent.xaml?pageFrom=/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+            phone.Back();
+            phone.Wait();
+            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+            Assert.Contains("TextBlock: 天气转暖", phone.Screen());
+        }
+
+        [Fact]
+        public void CategoryRowReloadsInPlaceAndTheListsBackReturnsToTheWholeList()
+        {
+            Phone phone = OpenList(201, 0);
+            phone.Tap("国际");
+            phone.Wait();
+            string screen = phone.Screen();
+            Assert.Contains("TextBlock: 国际航线增加", screen);
+            Assert.DoesNotContain("城市公园开放", screen);
+            Assert.Contains("[返回]", screen);
+
+            phone.Bar("返回");
+            phone.Wait();
+            Assert.Contains("TextBlock: 城市公园开放", phone.Screen());
+            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+        }
+
+        [Fact]
+        public void EachUIControlOpensItsListStyle()
+        {
+            foreach (Tuple<int, int, Type, string> list in new[]
+            {
+                Tuple.Create(201, 0, typeof(List), "新闻"), Tuple.Create(202, 1, typeof(ListUIOne), "图片墙"),
+                Tuple.Create(204, 2, typeof(ListUITwo), "画廊"), Tuple.Create(203, 3, typeof(ListUIThree), "精选"),
+                Tuple.Create(205, 4, typeof(ListUIFour), "快讯"), Tuple.Create(206, 5, typeof(ListUIFive), "书架"),
+                Tuple.Create(209, 6, typeof(List), "其他"),
+            })
+            {
+                Phone phone = OpenList(list.Item1, list.Item2);
+                ListGrid listGrid = (ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single();
+                Assert.IsType(list.Item3, listGrid.Children.Single());
+                string screen = phone.Screen();
+                Assert.Contains(list.Item4, screen);
+                Assert.Contains("更多>>", screen);
+            }
+        }
+
+        [Fact]
+        public void FollowedChannelsAndSettingsShowTheirLists()
+        {
+            Phone phone = ChannelTests.SignedIn("/MangeZendenex.xaml");
+            string screen = phone.Screen();
+            Assert.Contains("TextBlock: 新闻", screen);
+            Assert.Contains("Button: 取消订阅", screen);
+            Assert.DoesNotContain("周边", screen);
+
+            phone = ChannelTests.SignedIn("/ZendenexSetting.xaml");
+            screen = phone.Screen();
+            Assert.Contains("TextBlock: 设置", screen);
+            Assert.Contains("TextBlock: 意见反馈", screen);
+            Assert.Contains("TextBlock: 关于", screen);
+        }
+    }
+}
