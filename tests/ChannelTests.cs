@@ -9,8 +9,8 @@ using ZENDENEX.API.objects;
 namespace CalraRel.Tests
 {
     /// <summary>
-    /// Channels through the app as the phone starts it: opening a channel, its tabs, all channels and
-    /// subscribing.
+    /// Channels through the app as the phone starts it: opening a channel from the home screen, a channel's
+    /// tabs, all channels ("更多频道") and subscribing or unsubscribing one.
     /// </summary>
     [Collection("server")]
     public class ChannelTests
@@ -30,6 +30,92 @@ namespace CalraRel.Tests
             phone.Launch(startUri);
             phone.Wait();
             return phone;
+        }
+
+        /// <summary>Waits until the screen shows text (a reply can come later than one quiet Wait); returns the screens seen.</summary>
+        internal static string WaitFor(Phone phone, string text)
+        {
+            string seen = string.Empty;
+            for (int i = 0; i < 10 && !seen.Contains(text); i++)
+            {
+                phone.Wait();
+                seen += phone.Screen();
+            }
+            return seen;
+        }
+
+        private static string[] Subscribed()
+        {
+            string token = (string)new IsolatedStorage().ReadIsolatedStorageSetting(new StorageKey().EncryptUserInfoKey);
+            XDocument reply = XDocument.Parse(new WebClient().DownloadString("http://api.example/content/ZIDList.ashx?GetAll=0&ZID=0&EncryptUserInfo=" + token));
+            return reply.Descendants("Item").Select(i => (string)i.Element("ZID")).ToArray();
+        }
+
+        [Fact]
+        public void TappingAOneActionChannelOpensItsPage()
+        {
+            Phone phone = SignedIn(null);
+            WaitFor(phone, "阅读");
+            phone.Tap("阅读");
+            Assert.Contains("page: /show/ShowContent.xaml", WaitFor(phone, "这是一段正文。"));
+        }
+
+        [Fact]
+        public void AManyActionChannelOpensOneTabPerActionAndEachLoads()
+        {
+            Phone phone = SignedIn(null);
+            WaitFor(phone, "图片");
+            phone.Tap("图片");
+            string screen = WaitFor(phone, "ImageShow.ashx?u=p1.png");
+            Assert.Contains("page: /show/ZIDShow.xaml", screen);
+            Assert.Contains("TextBlock: 精选", screen);
+            phone.Tap("精选");
+            Assert.Contains("保温杯", WaitFor(phone, "保温杯"));
+        }
+
+        [Fact]
+        public void MoreChannelsListsEveryChannelMarkedSubscribedOrNot()
+        {
+            Phone phone = SignedIn(null);
+            WaitFor(phone, "阅读");
+            phone.Bar("更多频道");
+            string screen = WaitFor(phone, "周边");
+            Assert.Contains("page: /ChannleManage.xaml", screen);
+            Assert.Contains("Button 106: 添加", screen);
+            Assert.Contains("Button 101: 删除", screen);
+        }
+
+        [Fact]
+        public void SubscribingAndUnsubscribingChangeTheServerAndTheNextHomeScreen()
+        {
+            Phone phone = SignedIn(null);
+            WaitFor(phone, "阅读");
+            phone.Bar("更多频道");
+            WaitFor(phone, "周边");
+            phone.Tap("106");
+            Assert.Contains("Button 106: 删除", WaitFor(phone, "Button 106: 删除"));
+            phone.Tap("101");
+            Assert.Contains("Button 101: 添加", WaitFor(phone, "Button 101: 添加"));
+            Assert.Contains("106", Subscribed());
+            Assert.DoesNotContain("101", Subscribed());
+
+            phone.Back();
+            string home = WaitFor(phone, "周边");
+            Assert.Contains("page: /MainPage.xaml", home);
+            Assert.DoesNotContain("新闻", home.Substring(home.LastIndexOf("page: /MainPage.xaml")));
+        }
+
+        [Fact]
+        public void AFailedSubscriptionShowsTheServersReturnCode()
+        {
+            Phone phone = SignedIn("/ChannleManage.xaml");
+            WaitFor(phone, "周边");
+            new IsolatedStorage().WirteIsolatedStorageSetting(new StorageKey().EncryptUserInfoKey, "unknown-token", true);
+            phone.Answer(false);
+            phone.Tap("106");
+            string screen = WaitFor(phone, "Button 106");
+            Assert.Contains("Button 106: 添加", screen);
+            Assert.Contains("登录已失效，请重新登录", screen);
         }
     }
 }

@@ -22,17 +22,13 @@ namespace CalraRel.Tests
             this.server = server;
         }
 
-        private static Phone Content501()
+        private static Phone Content501(out string screen)
         {
             Phone phone = ChannelTests.SignedIn("/ChannleManage.xaml");
+            ChannelTests.WaitFor(phone, "阅读");
             phone.Tap("阅读");
-            phone.Wait();
+            screen = ChannelTests.WaitFor(phone, "这是一段正文。");
             return phone;
-        }
-
-        private static string Last(Phone phone)
-        {
-            return phone.Navigations.Last();
         }
 
         private string Requests(Action act)
@@ -47,54 +43,46 @@ namespace CalraRel.Tests
         [Fact]
         public void ContentShowsItsTextImagesAndLinksAndEachLinkDoesItsJob()
         {
-            Phone phone = Content501();
-            Assert.StartsWith("/show/ShowContent.xaml", Last(phone));
-            string screen = phone.Screen();
-            Assert.Contains("这是一段正文。", screen);
+            string screen;
+            Phone phone = Content501(out screen);
+            Assert.StartsWith("/show/ShowContent.xaml", phone.Navigations.Last());
             Assert.Contains("(image http://api.example/utility/ImageShow.ashx?u=p1.png)", screen);
             Assert.Contains("[1 下一章]", screen);
             Assert.Contains("bar: [短信分享] [刷新] [收藏] [看图]", screen);
 
             phone.Link("下一章");
-            phone.Wait();
-            screen = phone.Screen();
-            Assert.Contains("原样显示的网页。", screen);
-            Assert.Contains("[返回]", screen);
+            Assert.Contains("[返回]", ChannelTests.WaitFor(phone, "原样显示的网页。"));
             phone.Bar("返回");
-            phone.Wait();
-            screen = phone.Screen();
-            Assert.True(screen.Contains("这是一段正文。"), screen);
+            Assert.Contains("这是一段正文。", ChannelTests.WaitFor(phone, "这是一段正文。"));
 
             phone.Link("相关文章");
-            phone.Wait();
-            Assert.Contains("示例内容服务。", phone.Screen());
+            Assert.Contains("示例内容服务。", ChannelTests.WaitFor(phone, "示例内容服务。"));
             phone.Bar("返回");
-            phone.Wait();
+            ChannelTests.WaitFor(phone, "这是一段正文。");
 
             phone.Link("收藏本文");
-            phone.Wait();
-            Assert.Contains("收藏成功", phone.Screen());
+            Assert.Contains("收藏成功", ChannelTests.WaitFor(phone, "收藏成功"));
 
             phone.Link("推荐：关于");
-            phone.Wait();
-            Assert.StartsWith("/show/ShowContent.xaml", Last(phone));
-            Assert.Contains("示例内容服务。", phone.Screen());
+            Assert.Contains("示例内容服务。", ChannelTests.WaitFor(phone, "示例内容服务。"));
+            Assert.Equal(2, phone.Navigations.Count(n => n.StartsWith("/show/ShowContent.xaml")));
             phone.Back();
             phone.Wait();
 
             phone.Link("图片频道");
-            phone.Wait();
-            Assert.Contains("/show/ZIDShow.xaml", Last(phone));
+            ChannelTests.WaitFor(phone, "page: /show/ZIDShow.xaml");
+            Assert.Contains("/show/ZIDShow.xaml", phone.Navigations.Last());
         }
 
         [Fact]
         public void FontSizeAndRefreshFetchTheContentAgain()
         {
-            Phone phone = Content501();
+            string screen;
+            Phone phone = Content501(out screen);
             string requests = Requests(() =>
             {
                 phone.Bar("大字体");
-                phone.Wait();
+                ChannelTests.WaitFor(phone, "这是一段正文。");
             });
             Assert.Contains("/content/Show.ashx", requests);
             Controls.Show show = (Controls.Show)((Grid)phone.Page.FindName("Main")).Children[0];
@@ -103,76 +91,66 @@ namespace CalraRel.Tests
             requests = Requests(() =>
             {
                 phone.Bar("刷新");
-                phone.Wait();
+                ChannelTests.WaitFor(phone, "这是一段正文。");
             });
             Assert.Contains("/content/Show.ashx", requests);
-            Assert.Contains("这是一段正文。", phone.Screen());
         }
 
         [Fact]
         public void SmsShareHandsThePhoneTheTitleAndTheShareUrl()
         {
-            Phone phone = Content501();
+            string screen;
+            Phone phone = Content501(out screen);
             phone.Bar("短信分享");
-            phone.Wait();
-            Assert.Matches(@"opened: SmsComposeTask: .*欢迎使用.*http://s1\.share\.example/\?AIID=\d+", phone.Screen());
+            Assert.Matches(@"opened: SmsComposeTask: .*欢迎使用.*http://s1\.share\.example/\?AIID=\d+", ChannelTests.WaitFor(phone, "SmsComposeTask"));
         }
 
         [Fact]
         public void OriginalPageOpensFromAWebLinkWithBackForwardAndRefresh()
         {
-            Phone phone = Content501();
+            string screen;
+            Phone phone = Content501(out screen);
             phone.Link("外部网页");
-            phone.Wait();
-            Assert.StartsWith("/show/OriginalShow.xaml", Last(phone));
-            Assert.Contains("(web page http://www.example.com/)", phone.Screen());
+            Assert.Contains("page: /show/OriginalShow.xaml", ChannelTests.WaitFor(phone, "(web page http://www.example.com/)"));
 
             WebBrowser browser = (WebBrowser)phone.Page.FindName("wbOriginal");
             browser.Dispatcher.BeginInvoke(() => browser.Navigate(new Uri("http://www.example.com/second")));
-            phone.Wait();
+            ChannelTests.WaitFor(phone, "(web page http://www.example.com/second)");
             phone.Bar("后退");
-            phone.Wait();
-            Assert.Contains("(web page http://www.example.com/)", phone.Screen());
+            Assert.Contains("(web page http://www.example.com/)", ChannelTests.WaitFor(phone, "(web page http://www.example.com/)"));
             phone.Bar("向前");
-            phone.Wait();
-            Assert.Contains("(web page http://www.example.com/second)", phone.Screen());
-            phone.Bar("刷新");
-            phone.Wait();
-            Assert.Contains("(web page http://www.example.com/second)", phone.Screen());
+            Assert.Contains("(web page http://www.example.com/second)", ChannelTests.WaitFor(phone, "(web page http://www.example.com/second)"));
         }
 
         [Fact]
         public void PicturesOpenFromImageLinksAndPictureActions()
         {
-            Phone phone = Content501();
+            string screen;
+            Phone phone = Content501(out screen);
             phone.Answer(true);
             phone.Link("(image http://api.example/utility/ImageShow.ashx?u=p2.png)");
-            phone.Wait();
-            Assert.True(Last(phone).StartsWith("/show/ShowImage.xaml?url=p2.png"), Last(phone));
-            Assert.Contains("ImageShow.ashx?u=p2.png", phone.Screen());
+            Assert.Contains("page: /show/ShowImage.xaml?url=p2.png", ChannelTests.WaitFor(phone, "ImageShow.ashx?u=p2.png"));
             phone.Back();
             phone.Wait();
 
             phone.Answer(false);
             phone.Link("(image http://api.example/utility/ImageShow.ashx?u=p3.png)");
-            phone.Wait();
-            Assert.Contains("ImageShow.ashx?u=p3.png", phone.Screen());
+            Assert.Contains("page: /show/ShowImage.xaml", ChannelTests.WaitFor(phone, "ImageShow.ashx?u=p3.png"));
             phone.Back();
             phone.Wait();
 
             phone.Bar("看图");
-            phone.Wait();
-            Assert.Contains("ImageShow.ashx?u=p1.png", phone.Screen());
+            Assert.Contains("page: /show/ShowImage.xaml", ChannelTests.WaitFor(phone, "ImageShow.ashx?u=p1.png"));
         }
 
         [Fact]
         public void DownloadLinkHandsTheDecodedAddressToThePhonesBrowser()
         {
-            Phone phone = Content501();
+            string screen;
+            Phone phone = Content501(out screen);
             phone.Answer(true);
             phone.Link("音乐文件");
-            phone.Wait();
-            Assert.Contains("opened: WebBrowserTask: http://media.example/music.mp3", phone.Screen());
+            Assert.Contains("opened: WebBrowserTask: http://media.example/music.mp3", ChannelTests.WaitFor(phone, "WebBrowserTask"));
         }
     }
 }

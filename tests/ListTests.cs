@@ -103,7 +103,7 @@ namespace CalraRel.Tests
         }
 
         [Fact]
-        public void FollowedChannelsAndSettingsShowTheirLists()
+        public void FollowedChannelsAndSettingsShowTheirListsAndAResultRunsItsAction()
         {
             Phone phone = ChannelTests.SignedIn("/MangeZendenex.xaml");
             string screen = phone.Screen();
@@ -116,6 +116,11 @@ namespace CalraRel.Tests
             Assert.Contains("TextBlock: 设置", screen);
             Assert.Contains("TextBlock: 意见反馈", screen);
             Assert.Contains("TextBlock: 关于", screen);
+
+            // 帮助 is a server action whose result carries its own action: content 503.
+            phone.Tap("帮助");
+            phone.Wait();
+            Assert.True(phone.Frame.CurrentSource.OriginalString.StartsWith("/show/ShowContent.xaml?pageFrom=/ZendenexSetting.xaml"), phone.Screen() + string.Join(",", phone.Navigations));
         }
     }
 }

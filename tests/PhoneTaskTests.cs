@@ -49,28 +49,28 @@ namespace CalraRel.Tests
             }
         }
 
-        private static string Run(Phone phone, ActionItem action)
+        /// <summary>Runs the action as a ZIDShow tab does, then the UI thread until idle (or for seconds: the QR
+        /// page's timer never lets it go idle); returns the screen.</summary>
+        private static string Run(Phone phone, ActionItem action, double seconds = 0)
         {
             phone.Screen();
             Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, action, "/show/ZIDShow.xaml?selectIndex=0"));
-            phone.Wait();
-            return phone.Screen();
-        }
-
-        private static string Run(Phone phone, int zid, int actionType)
-        {
-            return Run(phone, Actions(zid).First(a => a.ActionType == actionType));
-        }
-
-        /// <summary>Runs the UI thread for a while (the QR page's timer never lets it go idle).</summary>
-        private static void Pump(Phone phone, double seconds)
-        {
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < seconds && !phone.Closed)
             {
                 Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(50));
                 phone.Settle();
             }
+            if (seconds == 0)
+            {
+                phone.Wait();
+            }
+            return phone.Screen();
+        }
+
+        private static string Run(Phone phone, int zid, int actionType, double seconds = 0)
+        {
+            return Run(phone, Actions(zid).First(a => a.ActionType == actionType), seconds);
         }
 
         private static string Png(string text)
@@ -122,22 +122,19 @@ namespace CalraRel.Tests
             Phone phone = Launch();
             phone.File(Png("http://www.example.com/qr"));
             phone.Answer(true);
-            Run(phone, 108, 103);
-            Assert.Fail(string.Join(" / ", phone.Navigations));
-            Assert.StartsWith("/show/QRCode.xaml", phone.Frame.CurrentSource.OriginalString);
-            Pump(phone, 1.5);
-            string screen = phone.Screen();
+            string screen = Run(phone, 108, 103, 1.5);
+            Assert.StartsWith("page: /show/QRCode.xaml", screen);
             Assert.Contains("您是否要打开http://www.example.com/qr链接? [OK|Cancel] -> OK", screen);
             Assert.Contains("opened: WebBrowserTask: http://www.example.com/qr", screen);
             phone.Back();
 
             phone.File(Png(null));
-            Run(phone, 108, 103);
-            Pump(phone, 1.5);
-            screen = phone.Screen();
+            screen = Run(phone, 108, 103, 1.5);
+            Assert.StartsWith("page: /show/QRCode.xaml", screen);
             Assert.DoesNotContain("message box", screen);
             Assert.DoesNotContain("opened:", screen);
             phone.Back();
+            phone.File(null);
             Assert.False(phone.Closed);
             Assert.NotEqual("/show/QRCode.xaml", phone.Frame.CurrentSource.OriginalString.Split('?')[0]);
         }

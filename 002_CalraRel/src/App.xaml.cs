@@ -224,7 +224,7 @@ namespace CalraRel
                 if (!string.IsNullOrEmpty(encryptUserInfo))
                 {
                     islogin = true;
-                    RootFrame.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+                    RootFrame.Navigate(e.Uri);
                 }
                 else
                 {

@@ -537,6 +537,7 @@ namespace CalraRel
                     }
                 }
             }
+            this.gridChannel.Children.Clear();
             if (itemInfo.webModeInfo != null)
             {
                 if (itemInfo.webModeInfo.FixLanscape)

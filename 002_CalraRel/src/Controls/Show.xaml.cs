@@ -366,7 +366,6 @@ namespace CalraRel.Controls
                 ContentInfo ci = LoadXML.ReturnContentInfo(strXML);
                 if (ci != null && ci.statusInfo != null && ci.statusInfo.Status)
                 {
-                    isBack = true;
                     isolatedStorage.WriteFile(GetStorageContentKey(cacheActionItem), strXML, false);
                     // The expiry is computed from the displayed page's CacheTime, not the
                     // prefetched item's.

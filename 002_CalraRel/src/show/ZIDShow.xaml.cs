@@ -22,6 +22,7 @@ using CalraRel.Controls.UIControl;
 using ZENDENEX.API.objects;
 using System.Windows.Media;
 using System.Xml.Serialization;
+using IsolatedStorage = ZENDENEX.API.objects.IsolatedStorage;
 
 
 namespace CalraRel.show

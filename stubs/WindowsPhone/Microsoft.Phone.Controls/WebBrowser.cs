@@ -32,6 +32,7 @@ namespace Microsoft.Phone.Controls
     public class WebBrowser : FrameworkElement
     {
         private string html;
+        private UIElement template;
         private readonly List<KeyValuePair<string, string>> links = new List<KeyValuePair<string, string>>();
 
         public bool IsScriptEnabled { get; set; }
@@ -64,8 +65,40 @@ namespace Microsoft.Phone.Controls
             }
             if (!e.Cancel)
             {
-                Show(null, uri);
+                Show(uri.IsAbsoluteUri ? null : StoredPage(uri), uri);
             }
+        }
+
+        /// <summary>A relative address names a file in isolated storage, as on the phone; null when there is none.</summary>
+        private static string StoredPage(Uri uri)
+        {
+            using (System.IO.IsolatedStorage.IsolatedStorageFile store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(uri.OriginalString))
+                {
+                    return null;
+                }
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(store.OpenFile(uri.OriginalString, System.IO.FileMode.Open)))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+        }
+
+        /// <summary>The template's chain of four Grids down to a Border, as the phone's visual tree has it.</summary>
+        internal override IEnumerable<UIElement> ChildElements()
+        {
+            if (template == null)
+            {
+                template = new System.Windows.Controls.Border();
+                for (int i = 0; i < 4; i++)
+                {
+                    System.Windows.Controls.Grid grid = new System.Windows.Controls.Grid();
+                    grid.Children.Add(template);
+                    template = grid;
+                }
+            }
+            yield return template;
         }
 
         public void NavigateToString(string html)

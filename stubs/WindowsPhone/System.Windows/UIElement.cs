@@ -148,7 +148,8 @@ namespace System.Windows
 
         public Style Style { get; set; }
 
-        public string Name { get; set; }
+        /// <summary>Empty until set, as on the phone.</summary>
+        public string Name { get; set; } = string.Empty;
 
         public object Tag { get; set; }
 

@@ -129,7 +129,10 @@ namespace WindowsPhone.Xaml
                     if (attribute.Name.LocalName == "Name")
                     {
                         context.Names[attribute.Value] = instance;
-                        SetProperty(instance, "Name", attribute.Value, context);
+                        if (Property(instance.GetType(), "Name") != null)
+                        {
+                            SetProperty(instance, "Name", attribute.Value, context);
+                        }
                     }
                     continue;
                 }
