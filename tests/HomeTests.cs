@@ -145,7 +145,7 @@ namespace CalraRel.Tests
             phone.Type("txtNewPassWord", "secret2");
             phone.Tap("修改密码");
             phone.Wait();
-            Assert.Contains("密码", phone.Screen());
+            Assert.Contains("原密码错误", phone.Screen());
             Assert.Equal("secret1", storage.ReadIsolatedStorageSetting(key.PassWordKey));
 
             phone.Type("txtOldPassWord", "secret1");

@@ -21,9 +21,26 @@ namespace CalraRel.Tests
         {
         }
 
+        /// <summary>Waits again while the screen lacks text: Wait can end before a slow request has started.</summary>
+        private static string Shown(Phone phone, string text)
+        {
+            string screen = phone.Screen();
+            for (int i = 0; i < 5 && !screen.Contains(text); i++)
+            {
+                phone.Wait();
+                screen = phone.Screen();
+            }
+            return screen;
+        }
+
         private static Phone OpenList(long actionID, int uiControl)
         {
-            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            return OpenList(ChannelTests.SignedIn("/MainPage.xaml"), actionID, uiControl);
+        }
+
+        /// <summary>Opens the list as a channel's action does: PageNavigation from the current page.</summary>
+        private static Phone OpenList(Phone phone, long actionID, int uiControl)
+        {
             ActionItem action = new ActionItem();
             action.ActionID = actionID;
             action.ActionType = 1;
@@ -37,7 +54,7 @@ namespace CalraRel.Tests
         public void ListPagesOnRunsRowAndServerActionsAndBackReturns()
         {
             Phone phone = OpenList(201, 0);
-            string screen = phone.Screen();
+            string screen = Shown(phone, "城市公园开放");
             Assert.Contains("TextBlock: 新闻", screen);
             Assert.Contains("TextBlock: 城市公园开放", screen);
             Assert.DoesNotContain("天气转暖", screen);
@@ -45,60 +62,66 @@ namespace CalraRel.Tests
 
             phone.Tap("更多>>");
             phone.Wait();
-            screen = phone.Screen();
+            screen = Shown(phone, "天气转暖");
             Assert.Contains("TextBlock: 城市公园开放", screen);
             Assert.Contains("TextBlock: 天气转暖", screen);
 
             phone.Bar("签到");
             phone.Wait();
-            Assert.Contains("签到成功", phone.Screen());
+            Assert.Contains("签到成功", Shown(phone, "签到成功"));
             phone.Tap("收藏");
             phone.Wait();
-            Assert.Contains("收藏成功", phone.Screen());
+            Assert.Contains("收藏成功", Shown(phone, "收藏成功"));
 
             phone.Tap("国际航线增加");
             phone.Wait();
+            Shown(phone, "page: /show/ShowContent.xaml");
             Assert.StartsWith("/show/ShowContent.xaml?pageFrom=/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
             phone.Back();
             phone.Wait();
             Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
-            Assert.Contains("TextBlock: 天气转暖", phone.Screen());
+            Assert.Contains("TextBlock: 天气转暖", Shown(phone, "天气转暖"));
         }
 
         [Fact]
         public void CategoryRowReloadsInPlaceAndTheListsBackReturnsToTheWholeList()
         {
             Phone phone = OpenList(201, 0);
+            Shown(phone, "国际");
             phone.Tap("国际");
             phone.Wait();
-            string screen = phone.Screen();
+            string screen = Shown(phone, "返回");
             Assert.Contains("TextBlock: 国际航线增加", screen);
             Assert.DoesNotContain("城市公园开放", screen);
             Assert.Contains("[返回]", screen);
 
             phone.Bar("返回");
             phone.Wait();
-            Assert.Contains("TextBlock: 城市公园开放", phone.Screen());
+            Assert.Contains("TextBlock: 城市公园开放", Shown(phone, "城市公园开放"));
             Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
         }
 
         [Fact]
-        public void EachUIControlOpensItsListStyle()
+        public void EachUIControlOpensItsListStyleWhichPagesOn()
         {
-            foreach (Tuple<int, int, Type, string> list in new[]
+            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            foreach (Tuple<int, int, Type, string, string> list in new[]
             {
-                Tuple.Create(201, 0, typeof(List), "新闻"), Tuple.Create(202, 1, typeof(ListUIOne), "图片墙"),
-                Tuple.Create(204, 2, typeof(ListUITwo), "画廊"), Tuple.Create(203, 3, typeof(ListUIThree), "精选"),
-                Tuple.Create(205, 4, typeof(ListUIFour), "快讯"), Tuple.Create(206, 5, typeof(ListUIFive), "书架"),
-                Tuple.Create(209, 6, typeof(List), "其他"),
+                Tuple.Create(201, 0, typeof(List), "新闻", "天气转暖"), Tuple.Create(202, 1, typeof(ListUIOne), "图片墙", "p4.png"),
+                Tuple.Create(204, 2, typeof(ListUITwo), "画廊", "古镇"), Tuple.Create(203, 3, typeof(ListUIThree), "精选", "本周推荐"),
+                Tuple.Create(205, 4, typeof(ListUIFour), "快讯", "音乐节"), Tuple.Create(206, 5, typeof(ListUIFive), "书架", "游记"),
+                Tuple.Create(209, 6, typeof(List), "其他", "官网"),
             })
             {
-                Phone phone = OpenList(list.Item1, list.Item2);
+                OpenList(phone, list.Item1, list.Item2);
                 ListGrid listGrid = (ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single();
                 Assert.IsType(list.Item3, listGrid.Children.Single());
-                string screen = phone.Screen();
+                string screen = Shown(phone, "更多>>");
                 Assert.Contains(list.Item4, screen);
-                Assert.Contains("更多>>", screen);
+                Assert.DoesNotContain(list.Item5, screen);
+                phone.Tap("更多>>");
+                phone.Wait();
+                Assert.Contains(list.Item5, Shown(phone, list.Item5));
             }
         }
 
@@ -106,13 +129,13 @@ namespace CalraRel.Tests
         public void FollowedChannelsAndSettingsShowTheirListsAndAResultRunsItsAction()
         {
             Phone phone = ChannelTests.SignedIn("/MangeZendenex.xaml");
-            string screen = phone.Screen();
+            string screen = Shown(phone, "取消订阅");
             Assert.Contains("TextBlock: 新闻", screen);
             Assert.Contains("Button: 取消订阅", screen);
             Assert.DoesNotContain("周边", screen);
 
             phone = ChannelTests.SignedIn("/ZendenexSetting.xaml");
-            screen = phone.Screen();
+            screen = Shown(phone, "关于");
             Assert.Contains("TextBlock: 设置", screen);
             Assert.Contains("TextBlock: 意见反馈", screen);
             Assert.Contains("TextBlock: 关于", screen);
@@ -120,7 +143,8 @@ namespace CalraRel.Tests
             // 帮助 is a server action whose result carries its own action: content 503.
             phone.Tap("帮助");
             phone.Wait();
-            Assert.True(phone.Frame.CurrentSource.OriginalString.StartsWith("/show/ShowContent.xaml?pageFrom=/ZendenexSetting.xaml"), phone.Screen() + string.Join(",", phone.Navigations));
+            Shown(phone, "page: /show/ShowContent.xaml");
+            Assert.StartsWith("/show/ShowContent.xaml?pageFrom=/ZendenexSetting.xaml", phone.Frame.CurrentSource.OriginalString);
         }
     }
 }

@@ -785,8 +785,8 @@ namespace CalraRel.Controls
             {
                 if (((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).Tag.ToString().ToLower() == "loading")
                 {
-                    TextBlock btnMore = ((TextBlock)((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).FindName("more"));
-                    btnMore.Text = UIControl.Message.ReturnErrorInfo(-3);
+                    Button btnMore = ((Button)((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).FindName("more"));
+                    btnMore.Content = UIControl.Message.ReturnErrorInfo(-3);
                     // Tapping the "more" row itself also pages forward, just like its button.
                     currentPage++;
                     this.LoadListData(_actionItem);
