@@ -27,10 +27,6 @@ namespace PhoneHost
     public class Phone
     {
         private static int inFlight;
-
-        // Replies whose callback has not yet been seen on the UI thread: the reply's body is still read
-        // on a pool thread after HttpClient reports the request done.
-        private static int answered;
         private static bool listening;
 
         public Phone(string appAssembly = "CalraRel")
@@ -112,22 +108,9 @@ namespace PhoneHost
         public void Wait()
         {
             Stopwatch total = Stopwatch.StartNew(), quiet = Stopwatch.StartNew();
-            Stopwatch sinceAnswer = Stopwatch.StartNew();
-            int seen = Volatile.Read(ref answered), last = seen;
             while (!Closed && total.Elapsed < TimeSpan.FromSeconds(20))
             {
-                int now = Volatile.Read(ref answered);
-                if (now != last)
-                {
-                    last = now;
-                    sinceAnswer.Restart();
-                }
-                if (Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(20)) > 0)
-                {
-                    seen = now;
-                    quiet.Restart();
-                }
-                else if (Volatile.Read(ref inFlight) > 0 || (now != seen && sinceAnswer.ElapsedMilliseconds < 3000))
+                if (Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(20)) > 0 || Volatile.Read(ref inFlight) > 0)
                 {
                     quiet.Restart();
                 }
@@ -316,7 +299,6 @@ namespace PhoneHost
                         }
                         else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
                         {
-                            Interlocked.Increment(ref answered);
                             Interlocked.Decrement(ref inFlight);
                         }
                     }));
