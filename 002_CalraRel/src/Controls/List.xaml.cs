@@ -62,11 +62,6 @@ namespace CalraRel.Controls
         private API api = new API();
 
         /// <summary>
-        /// 加载XML内容
-        /// </summary>
-
-
-        /// <summary>
         /// 列表正常图片的宽度
         /// </summary>
         private double picWidth = 48;

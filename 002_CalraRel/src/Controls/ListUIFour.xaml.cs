@@ -44,12 +44,6 @@ namespace CalraRel.Controls
         private PhoneApplicationFrame mainFrame = App.Current.RootVisual as PhoneApplicationFrame;
         private IsolatedStorage isolatedStorage = new IsolatedStorage();
         private API api = new API();
-        /// <summary>
-        /// 作用是解析列表内容
-        /// </summary>
-        /// <summary>
-        /// 作用是获取URL
-        /// </summary>
         private double picWidth = 64;
         private double contentPicWidth = 200;
 
