@@ -41,7 +41,7 @@ namespace CalraRel.Tests
             storage.WirteIsolatedStorageSetting(key.EncryptUserInfoKey, "saved-token", true);
             phone.Launch();
             phone.Wait();
-            Assert.StartsWith("/MainPage.xaml", phone.Navigations.First().Replace("failed ", ""));
+            Assert.StartsWith("/MainPage.xaml", phone.Frame.CurrentSource.OriginalString);
             Assert.DoesNotContain(phone.Navigations, n => n.Contains("Login"));
         }
 
@@ -57,7 +57,7 @@ namespace CalraRel.Tests
             phone.Type("txtPassWord", "secret1");
             phone.Tap("注册");
             phone.Wait();
-            Assert.StartsWith("/MainPage.xaml", phone.Navigations.Last().Replace("failed ", ""));
+            Assert.StartsWith("/MainPage.xaml", phone.Frame.CurrentSource.OriginalString);
             Assert.Equal(name, storage.ReadIsolatedStorageSetting(key.UserNameKey));
 
             phone = FreshPhone();
@@ -72,7 +72,7 @@ namespace CalraRel.Tests
             phone.Type("txtPassWord", "secret1");
             phone.Tap("登录");
             phone.Wait();
-            Assert.StartsWith("/MainPage.xaml", phone.Navigations.Last().Replace("failed ", ""));
+            Assert.StartsWith("/MainPage.xaml", phone.Frame.CurrentSource.OriginalString);
             Assert.False(string.IsNullOrEmpty((string)storage.ReadIsolatedStorageSetting(key.EncryptUserInfoKey)));
         }
     }

@@ -60,7 +60,7 @@ namespace CalraRel.Tests
 
             phone.Tap("新闻");
             phone.Wait();
-            Assert.StartsWith("/show/ShowList.xaml", phone.Navigations.Last().Replace("failed ", ""));
+            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace CalraRel.Tests
             Assert.Contains("新闻]", phone.Screen());
             phone.Link("1");
             phone.Wait();
-            Assert.StartsWith("/show/ShowList.xaml", phone.Navigations.Last().Replace("failed ", ""));
+            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
         }
 
         [Fact]
@@ -111,7 +111,7 @@ namespace CalraRel.Tests
             {
                 phone.Bar(entry[0]);
                 phone.Wait();
-                Assert.StartsWith(entry[1], phone.Navigations.Last().Replace("failed ", ""));
+                Assert.StartsWith(entry[1], phone.Frame.CurrentSource.OriginalString);
                 if (phone.Frame.CurrentSource.OriginalString != "/MainPage.xaml")
                 {
                     phone.Back();

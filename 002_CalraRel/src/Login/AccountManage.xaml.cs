@@ -100,7 +100,7 @@ namespace CalraRel.Login
             StatusInfo statusInfo = LoadXML.ReturnStatusInfo(strXML);
             if (statusInfo == null)
             {
-                MessageBox.Show(Controls.UIControl.Message.ReturnErrorInfo(3), applicationName, MessageBoxButton.OK);
+                MessageBox.Show(Controls.UIControl.Message.ReturnErrorInfo(string.IsNullOrEmpty(strXML) ? 3 : 2), applicationName, MessageBoxButton.OK);
                 return false;
             }
             if (!statusInfo.Status)
