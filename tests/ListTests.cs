@@ -53,7 +53,10 @@ namespace CalraRel.Tests
         [Fact]
         public void ListPagesOnRunsRowAndServerActionsAndBackReturns()
         {
-            Phone phone = OpenList(201, 0);
+            Phone phone = ChannelTests.SignedIn(null);
+            ChannelTests.WaitFor(phone, "新闻");
+            phone.Tap("新闻");
+            phone.Wait();
             string screen = Shown(phone, "城市公园开放");
             Assert.Contains("TextBlock: 新闻", screen);
             Assert.Contains("TextBlock: 城市公园开放", screen);

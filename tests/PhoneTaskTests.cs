@@ -1,16 +1,14 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Windows.Threading;
 using CalraRel.Controls.UIControl;
+using Microsoft.Phone.Controls;
 using PhoneHost;
 using StbImageWriteSharp;
 using Xunit;
-using ZENDENEX.API.objects;
 using ZENDENEX.MODEL.Basic;
 using ZXing;
 using ZXing.Common;
@@ -18,8 +16,8 @@ using ZXing.Common;
 namespace CalraRel.Tests
 {
     /// <summary>
-    /// Phone tasks, the QR scan, the map and the ad callback: a channel's actions as the server lists them,
-    /// run by the app's PageNavigation on the phone.
+    /// Phone tasks, the QR scan, the map and the ad callback: a channel's tile tapped on the home screen, then
+    /// its tabs, each running its action as ZIDShow does.
     /// </summary>
     [Collection("server")]
     public class PhoneTaskTests
@@ -31,46 +29,33 @@ namespace CalraRel.Tests
             this.server = server;
         }
 
-        private static Phone Launch()
+        /// <summary>A new account signed in, on the home screen with its channel tiles.</summary>
+        private static Phone Home()
         {
-            Phone.WipeStore();
-            Phone phone = new Phone();
-            phone.Launch();
-            phone.Wait();
+            Phone phone = ChannelTests.SignedIn(null);
+            ChannelTests.WaitFor(phone, "联系");
             return phone;
         }
 
-        /// <summary>The channel's action items, as ZIDItems.ashx lists them.</summary>
-        private static Collection<ActionItem> Actions(int zid)
+        /// <summary>Taps what shows text (a tile, a tab's header), then waits until the screen shows seen; returns the screens seen.</summary>
+        private static string Tap(Phone phone, string text, string seen)
         {
-            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
-            {
-                return LoadXML.ReturnItemInfo(client.DownloadString(URLList.ActionItemsByZID(zid, 0))).ationItems;
-            }
+            phone.Tap(text);
+            return ChannelTests.WaitFor(phone, seen);
         }
 
-        /// <summary>Runs the action as a ZIDShow tab does, then the UI thread until idle (or for seconds: the QR
-        /// page's timer never lets it go idle); returns the screen.</summary>
-        private static string Run(Phone phone, ActionItem action, double seconds = 0)
+        /// <summary>Taps the QR tab, then runs the UI thread for seconds (the QR page's timer never lets it go idle); returns the screen.</summary>
+        private static string Scan(Phone phone, double seconds)
         {
             phone.Screen();
-            Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, action, "/show/ZIDShow.xaml?selectIndex=0"));
+            phone.Tap("扫一扫");
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < seconds && !phone.Closed)
             {
                 Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(50));
                 phone.Settle();
             }
-            if (seconds == 0)
-            {
-                phone.Wait();
-            }
             return phone.Screen();
-        }
-
-        private static string Run(Phone phone, int zid, int actionType, double seconds = 0)
-        {
-            return Run(phone, Actions(zid).First(a => a.ActionType == actionType), seconds);
         }
 
         private static string Png(string text)
@@ -97,39 +82,49 @@ namespace CalraRel.Tests
         [Fact]
         public void CallActionDialsTheNumber()
         {
-            Assert.Contains("opened: PhoneCallTask: 4008001234", Run(Launch(), 108, 100));
+            // The channel's first tab (客服电话) runs when its tabs load.
+            Assert.Contains("opened: PhoneCallTask: 4008001234", Tap(Home(), "联系", "PhoneCallTask"));
         }
 
         [Fact]
         public void SmsAndWebActionsOpenTheBrowserAfterDecodingTheSource()
         {
-            Phone phone = Launch();
-            Assert.Contains("opened: WebBrowserTask: http://www.example.com/sms", Run(phone, 108, 101));
-            Assert.Contains("opened: WebBrowserTask: http://www.example.com/", Run(phone, 108, 102));
+            Phone phone = Home();
+            Tap(phone, "联系", "PhoneCallTask");
+            Assert.Contains("opened: WebBrowserTask: http://www.example.com/sms", Tap(phone, "短信", "WebBrowserTask"));
+            Assert.Contains("opened: WebBrowserTask: http://www.example.com/", Tap(phone, "官网", "WebBrowserTask"));
+            // No seed action carries a Base64 web source, so the decoding fallback runs on a hand-made one from the tab page.
             string base64 = Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes("http://www.example.com/b64")));
-            Assert.Contains("opened: WebBrowserTask: http://www.example.com/b64", Run(phone, new ActionItem { ActionType = 102, SourceID = base64 }));
+            Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, new ActionItem { ActionType = 102, SourceID = base64 }, "/show/ZIDShow.xaml?selectIndex=0"));
+            Assert.Contains("opened: WebBrowserTask: http://www.example.com/b64", ChannelTests.WaitFor(phone, "b64"));
         }
 
         [Fact]
         public void MediaActionPlaysTheDecodedMediaUri()
         {
-            Assert.Contains("opened: MediaPlayerLauncher: http://media.example/video.mp4", Run(Launch(), 107, 13));
+            Phone phone = Home();
+            Tap(phone, "媒体", "page: /show/OriginalShow.xaml");
+            phone.Back();
+            Assert.Contains("opened: MediaPlayerLauncher: http://media.example/video.mp4", Tap(phone, "视频", "MediaPlayerLauncher"));
         }
 
         [Fact]
         public void QrScanOfAUrlAsksThenOpensTheBrowserAndABlankImageFindsNothing()
         {
-            Phone phone = Launch();
+            Phone phone = Home();
+            Tap(phone, "联系", "扫一扫");
             phone.File(Png("http://www.example.com/qr"));
             phone.Answer(true);
-            string screen = Run(phone, 108, 103, 1.5);
+            string screen = Scan(phone, 1.5);
             Assert.StartsWith("page: /show/QRCode.xaml", screen);
             Assert.Contains("您是否要打开http://www.example.com/qr链接? [OK|Cancel] -> OK", screen);
             Assert.Contains("opened: WebBrowserTask: http://www.example.com/qr", screen);
             phone.Back();
 
+            // Another tab first: tapping the selected tab again does not run it.
+            Tap(phone, "官网", "WebBrowserTask");
             phone.File(Png(null));
-            screen = Run(phone, 108, 103, 1.5);
+            screen = Scan(phone, 1.5);
             Assert.StartsWith("page: /show/QRCode.xaml", screen);
             Assert.DoesNotContain("message box", screen);
             Assert.DoesNotContain("opened:", screen);
@@ -142,12 +137,20 @@ namespace CalraRel.Tests
         [Fact]
         public void MapShowsTheActionsPlaceOrTheListsRowsAsPinsWithDetailsOnTapUntilBack()
         {
-            Phone phone = Launch();
-            string screen = Run(phone, 107, 16);
+            Phone phone = Home();
+            Tap(phone, "媒体", "page: /show/OriginalShow.xaml");
+            phone.Back();
+            string screen = Tap(phone, "天安门", "Pushpin");
             Assert.Contains("Pushpin: 天安门", screen);
             Assert.Contains("Map zendenexMap: center 39.9087, 116.3975", screen);
 
-            screen = Run(phone, 106, 1);
+            phone = Home();
+            phone.Bar("更多频道");
+            ChannelTests.WaitFor(phone, "周边");
+            Tap(phone, "106", "Button 106: 删除");
+            phone.Back();
+            ChannelTests.WaitFor(phone, "周边");
+            screen = Tap(phone, "周边", "Pushpin: 花店");
             Assert.StartsWith("/show/Map.xaml", phone.Frame.CurrentSource.OriginalString);
             Assert.Contains("Pushpin: 书店", screen);
             Assert.Contains("Pushpin: 花店", screen);
@@ -164,10 +167,13 @@ namespace CalraRel.Tests
         [Fact]
         public void AdCallbackReachesTheServerForAShoppingUrlOnly()
         {
-            Phone phone = Launch();
+            Phone phone = Home();
             int before = server.Server.CallBacks.Count;
-            Dispatcher.UI.BeginInvoke(() => Function.CheckTabbaoUrl("http://www.example.com/i1.htm"));
-            Dispatcher.UI.BeginInvoke(() => Function.CheckTabbaoUrl("http://a.m.taobao.com/i123.htm"));
+            Tap(phone, "媒体", "(web page http://www.example.com/)");
+            Assert.Equal(before, server.Server.CallBacks.Count);
+            // The seed links no shopping page, so the original page's browser goes to one as a link in it would.
+            WebBrowser browser = (WebBrowser)phone.Page.FindName("wbOriginal");
+            browser.Dispatcher.BeginInvoke(() => browser.Navigate(new Uri("http://a.m.taobao.com/i123.htm")));
             phone.Wait();
             Assert.Equal(before + 1, server.Server.CallBacks.Count);
         }
