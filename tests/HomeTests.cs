@@ -103,6 +103,16 @@ namespace CalraRel.Tests
         }
 
         [Fact]
+        public void Html5HomeOpensTheServersAddressAndShowsTheBarOnceLoaded()
+        {
+            server.Server.HomeMode = "html5";
+            Phone phone = SignedIn(NewName());
+            string screen = phone.Screen();
+            Assert.Contains("WebBrowser html5WebBrowser: (web page http://api.example/content/Show.ashx?SourceID=501)", screen);
+            Assert.Contains("bar: [我追]", screen);
+        }
+
+        [Fact]
         public void BarEntriesOpenTheirPagesTheWebsiteAndThePopup()
         {
             Phone phone = SignedIn(NewName());

@@ -173,7 +173,12 @@ namespace ContentServer
             if (!all && zid == 0)
             {
                 XElement home = Expand(seed.Element("Home"), r);
-                if (HomeMode != "web")
+                if (HomeMode == "html5")
+                {
+                    home.Element("WebModeInfo").SetElementValue("WebMode", 1);
+                    home.Element("WebModeInfo").SetElementValue("URI", "http://" + r.Host + "/content/Show.ashx?SourceID=501");
+                }
+                else if (HomeMode != "web")
                 {
                     home.Element("WebModeInfo").Remove();
                 }

@@ -28,8 +28,9 @@ namespace ContentServer
         public int Port { get; private set; }
 
         /// <summary>What the home reply (ZIDList.ashx?GetAll=0&amp;ZID=0) carries besides the channels:
-        /// "tiles" (nothing: the app shows channel tiles), "html" (OrgHTML linking each channel) or
-        /// "web" (the seed's WebModeInfo). May be changed while it runs.</summary>
+        /// "tiles" (nothing: the app shows channel tiles), "html" (OrgHTML linking each channel),
+        /// "web" (the seed's WebModeInfo) or "html5" (WebMode 1, opening content 501's address on this server).
+        /// May be changed while it runs.</summary>
         public string HomeMode { get; set; } = "tiles";
 
         /// <summary>Where each request is logged, one line each; null for none.</summary>
@@ -39,7 +40,7 @@ namespace ContentServer
         {
             if (args.Length == 0 || !int.TryParse(args[0], out int port))
             {
-                Console.Error.WriteLine("usage: ContentServer PORT [--home tiles|html|web]");
+                Console.Error.WriteLine("usage: ContentServer PORT [--home tiles|html|web|html5]");
                 Environment.Exit(2);
                 return;
             }
