@@ -74,6 +74,36 @@ namespace CalraRel.Tests
         }
 
         [Fact]
+        public void ATabOfEachListStylePagesOnBelowItsFirstPage()
+        {
+            Phone phone = SignedIn(null);
+            foreach (string[] tab in new[]
+            {
+                new[] { "图片", "图片墙", "u=p3.png", "u=p4.png" }, new[] { "图片", "精选", "周末去哪儿", "本周推荐" },
+                new[] { "专题", "快讯", "道路施工", "音乐节" }, new[] { "专题", "书架", "诗选", "游记" },
+            })
+            {
+                if (!phone.Screen().Contains("TextBlock: " + tab[1]))
+                {
+                    WaitFor(phone, tab[0]);
+                    phone.Tap(tab[0]);
+                }
+                WaitFor(phone, tab[1]);
+                phone.Tap(tab[1]);
+                WaitFor(phone, tab[2]);
+                phone.Tap("更多>>");
+                string screen = WaitFor(phone, tab[3]);
+                screen = screen.Substring(screen.LastIndexOf("page: "));
+                Assert.False(phone.Closed, screen);
+                Assert.True(screen.IndexOf(tab[2]) >= 0 && screen.IndexOf(tab[2]) < screen.IndexOf(tab[3]), screen);
+                if (tab[1] == "精选")
+                {
+                    phone.Back();
+                }
+            }
+        }
+
+        [Fact]
         public void MoreChannelsListsEveryChannelMarkedSubscribedOrNot()
         {
             Phone phone = SignedIn(null);

@@ -652,9 +652,9 @@ namespace CalraRel.Controls
                         if (!string.IsNullOrEmpty(_pivoteName))
                         {
                             if(navActionItems != null && navActionItems.Count > 0)
-                                navApplicationBar.Add("nav", this.navActionItems);
+                                navApplicationBar["nav"] = this.navActionItems;
                             if(backActionItems != null && backActionItems.Count > 1)
-                                navApplicationBar.Add("back", this.backActionItems);
+                                navApplicationBar["back"] = this.backActionItems;
                             if(navApplicationBar != null && navApplicationBar.Count > 0)
                                 isolatedStorage.WriteNavs(_pivoteName, this.navApplicationBar);
                         }

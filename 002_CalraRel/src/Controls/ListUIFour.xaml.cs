@@ -772,14 +772,11 @@ namespace CalraRel.Controls
                         {
                             if (navActionItems != null && navActionItems.Count > 0)
                             {
-                                // Dictionary.Add throws on a key that already exists, so
-                                // navApplicationBar must be cleared (the _Clear path) before it is
-                                // filled again for the same pivot.
-                                navApplicationBar.Add("nav", navActionItems);
+                                navApplicationBar["nav"] = navActionItems;
                             }
                             if (backActionItems != null && backActionItems.Count > 1)
                             {
-                                navApplicationBar.Add("back", backActionItems);
+                                navApplicationBar["back"] = backActionItems;
                             }
                             if (navApplicationBar!=null&&navApplicationBar.Count>0)
                             {

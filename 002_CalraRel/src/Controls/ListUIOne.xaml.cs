@@ -602,13 +602,11 @@ namespace CalraRel.Controls
                         {
                             if (navActionItems != null && navActionItems.Count > 0)
                             {
-                                // Dictionary.Add requires each key to be absent. Both keys are
-                                // cleared only in the _Clear branch above.
-                                navApplicationBar.Add("nav", navActionItems);
+                                navApplicationBar["nav"] = navActionItems;
                             }
                             if (backActionItems != null && backActionItems.Count > 1)
                             {
-                                navApplicationBar.Add("back", backActionItems);
+                                navApplicationBar["back"] = backActionItems;
                             }
                             if (navApplicationBar != null && navApplicationBar.Count > 0)
                             {

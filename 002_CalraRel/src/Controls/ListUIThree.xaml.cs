@@ -661,19 +661,17 @@ namespace CalraRel.Controls
                             this.isBack = false;
                         }
                         // Navigation is saved per tab only when a tab name was given.
-                        // Dictionary.Add throws when a key is already present, and
-                        // navApplicationBar is emptied only on a cleared load.
                         if (!string.IsNullOrEmpty(this._pivoteName))
                         {
                             if (this.navActionItems != null && this.navActionItems.Count > 0)
                             {
-                                this.navApplicationBar.Add("nav", this.navActionItems);
+                                this.navApplicationBar["nav"] = this.navActionItems;
                             }
                             // A single history entry is the current screen, so "back" is saved
                             // only once there is somewhere to return to.
                             if (this.backActionItems != null && this.backActionItems.Count > 1)
                             {
-                                this.navApplicationBar.Add("back", this.backActionItems);
+                                this.navApplicationBar["back"] = this.backActionItems;
                             }
                             if (this.navApplicationBar != null && this.navApplicationBar.Count > 0)
                             {
