@@ -102,7 +102,7 @@ namespace CalraRel.Tests
             string screen;
             Phone phone = Content501(out screen);
             phone.Bar("短信分享");
-            Assert.Matches(@"opened: SmsComposeTask: .*欢迎使用.*http://s1\.share\.example/\?AIID=\d+", ChannelTests.WaitFor(phone, "SmsComposeTask"));
+            Assert.Matches(@"opened: SmsComposeTask: .*欢迎使用.*http://s1\.\S+/\?AIID=\d+", ChannelTests.WaitFor(phone, "SmsComposeTask"));
         }
 
         [Fact]

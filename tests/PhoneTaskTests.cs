@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Threading;
 using CalraRel.Controls.UIControl;
 using Microsoft.Phone.Controls;
@@ -44,11 +45,18 @@ namespace CalraRel.Tests
             return ChannelTests.WaitFor(phone, seen);
         }
 
-        /// <summary>Taps the QR tab, then runs the UI thread for seconds (the QR page's timer never lets it go idle); returns the screen.</summary>
-        private static string Scan(Phone phone, double seconds)
+        /// <summary>Taps the QR tab (or the home bar's button), then runs the UI thread for seconds (the QR page's timer never lets it go idle); returns the screen.</summary>
+        private static string Scan(Phone phone, double seconds, bool fromBar = false)
         {
             phone.Screen();
-            phone.Tap("扫一扫");
+            if (fromBar)
+            {
+                phone.Bar("扫一扫");
+            }
+            else
+            {
+                phone.Tap("扫一扫");
+            }
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.Elapsed.TotalSeconds < seconds && !phone.Closed)
             {
@@ -132,6 +140,24 @@ namespace CalraRel.Tests
             phone.File(null);
             Assert.False(phone.Closed);
             Assert.NotEqual("/show/QRCode.xaml", phone.Frame.CurrentSource.OriginalString.Split('?')[0]);
+        }
+
+        [Fact]
+        public void QrScanOfAShareLinkFromTheServerOpensTheSharedItem()
+        {
+            Phone phone = Home();
+            Tap(phone, "阅读", "这是一段正文。");
+            phone.Bar("短信分享");
+            string link = Regex.Match(ChannelTests.WaitFor(phone, "SmsComposeTask"), @"http://s1\.\S+/\?AIID=\d+").Value;
+            phone.Back();
+            ChannelTests.WaitFor(phone, "联系");
+
+            phone.File(Png(link));
+            phone.Answer(true);
+            string screen = Scan(phone, 1.5, true) + ChannelTests.WaitFor(phone, "这是一段正文。");
+            Assert.Contains("您是否要打开" + link + "链接? [OK|Cancel] -> OK", screen);
+            Assert.Contains("page: /show/ShowContent.xaml", screen);
+            Assert.DoesNotContain("opened:", screen);
         }
 
         [Fact]

@@ -292,7 +292,7 @@ namespace ContentServer
         {
             Need(r.Q("ActionItem") != "", "缺少分享内容");
             shares.Add(r.Q("ActionItem"));
-            return Ok("成功", new XElement("AIID", shares.Count), new XElement("URL", "http://s1.share.example/?AIID=" + shares.Count));
+            return Ok("成功", new XElement("AIID", shares.Count), new XElement("URL", "http://s1.zendenex.cn/?AIID=" + shares.Count));
         }
 
         private XElement SharedActionItem(Req r)
