@@ -96,6 +96,7 @@ namespace CalraRel.Tests
                 screen = screen.Substring(screen.LastIndexOf("page: "));
                 Assert.False(phone.Closed, screen);
                 Assert.True(screen.IndexOf(tab[2]) >= 0 && screen.IndexOf(tab[2]) < screen.IndexOf(tab[3]), screen);
+                Assert.DoesNotContain("正在加载列表", screen);
                 if (tab[1] == "精选")
                 {
                     phone.Back();

@@ -249,7 +249,7 @@ namespace CalraRel.Controls
                         foreach (UIElement item in canvasContentList.Children)
                         {
                             Button buttonLoading = item as Button;
-                            if (buttonLoading != null && buttonLoading.Tag != null && string.Equals(buttonLoading.Tag.ToString().ToLower(), "loading"))
+                            if (buttonLoading != null && string.Equals(buttonLoading.Name.ToLower(), "more"))
                             {
                                 this.canvasContentList.Children.Remove(item);
                                 // Pulls the layout cursor back by the removed button's height plus
@@ -542,7 +542,7 @@ namespace CalraRel.Controls
                         #region 设置UI高度
                         // The scroll area fills whatever height the title panel leaves.
                         this.scrollContentList.Height = this.Height - panelTitle.Height;
-                        // Adds a bottom gap below the last row. The "loading" removal above
+                        // Adds a bottom gap below the last row. The "more" removal above
                         // subtracts this same gap.
                         marginTop = marginTop + marginBottom;
                         // The canvas is never shorter than the viewport. Its height is at least
