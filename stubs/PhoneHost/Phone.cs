@@ -2,8 +2,9 @@
 // navigates the root frame to the start page that Properties/WMAppManifest.xml names), runs the one UI
 // thread, and does what a user does: tap, type, press the application bar and the Back key, follow a
 // browser link, answer message boxes, hand a file to the next chooser. Screen() prints what is shown.
-// Wait() runs the UI thread until it is idle and no HTTP request is in flight (counted from .NET's
-// HttpClient diagnostics events), for a quiet 300 ms, or 20 s at most.
+// Wait() runs the UI thread until it is idle, no HTTP request is in flight (counted from .NET's
+// HttpClient diagnostics events) and no thread-pool work is queued unstarted (a request the app has
+// begun may wait there), for a quiet 300 ms, or 20 s at most.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -104,13 +105,13 @@ namespace PhoneHost
             Closed |= Device.Crash != null;
         }
 
-        /// <summary>Runs the UI thread until it is idle and no HTTP request is pending, for a quiet 300 ms (20 s at most).</summary>
+        /// <summary>Runs the UI thread until it is idle, no HTTP request is pending and no thread-pool work is queued, for a quiet 300 ms (20 s at most).</summary>
         public void Wait()
         {
             Stopwatch total = Stopwatch.StartNew(), quiet = Stopwatch.StartNew();
             while (!Closed && total.Elapsed < TimeSpan.FromSeconds(20))
             {
-                if (Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(20)) > 0 || Volatile.Read(ref inFlight) > 0)
+                if (Dispatcher.UI.RunPending(TimeSpan.FromMilliseconds(20)) > 0 || Volatile.Read(ref inFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
                 {
                     quiet.Restart();
                 }
