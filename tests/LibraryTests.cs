@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -60,6 +61,8 @@ namespace CalraRel.Tests
                 Assert.Contains("&SCID=7&time=", url);
             }
             Assert.Contains("TOKEN=http%3A%2F%2Fpush.example%2Fc%3Fx%3D1&", URLList.RegisterNotificationURL("http://push.example/c?x=1"));
+            Assert.Contains("?u=http%3A%2F%2Fx.example%2Fp%3Fa%3D1%26b%3D2&STxt=", URLList.HtmlShowURL("http://x.example/p?a=1&b=2", "t", 0, 0, 0, 0));
+            Assert.Contains("?u=http%3A%2F%2Fx.example%2Fi.png%3Fw%3D1%26h%3D2&refresh=", URLList.ImageShowURL("http://x.example/i.png?w=1&h=2", 0, 96, "", 0));
             Assert.Contains("EncryptUserInfo=TOKEN&SCID=7&time=", URLList.NetCallBack("c", 1, "aes"));
         }
 
@@ -80,13 +83,17 @@ namespace CalraRel.Tests
 
             Assert.Equal("3", LoadXML.ReturnItemInfo(Reply("<ZID>3</ZID>")).ZID);
 
+            // The server writes coordinates with a dot, whatever the phone's culture.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             ItemListInfo list = LoadXML.ReturnList(Reply("<PageInfo><TotalPages>2</TotalPages></PageInfo><HasBack>1</HasBack><CItems><CItem><ID>9</ID>"
-                + "<ImgUrl>c.png</ImgUrl><CObject><CType>10</CType><MapListItem><Latitude>31</Latitude></MapListItem></CObject></CItem></CItems>"
+                + "<ImgUrl>c.png</ImgUrl><CObject><CType>10</CType><MapListItem><Latitude>31.5</Latitude></MapListItem></CObject></CItem></CItems>"
                 + "<LItems><LItem><CataName>k</CataName><ImgURL>l.png</ImgURL></LItem></LItems>"));
+            CultureInfo.CurrentCulture = culture;
             Assert.Equal(2, list.pageInfo.TotalPages);
             Assert.True(list.HasBack);
             Assert.Equal("c.png", list.cItems[0].ImgURL);
-            Assert.Equal(31, list.cItems[0].cobject.mapListItem.Latitude);
+            Assert.Equal(31.5, list.cItems[0].cobject.mapListItem.Latitude);
             Assert.Equal("l.png", list.lItems[0].ImgURL);
 
             ActionShowInfo form = LoadXML.ReturnForm(Reply("<Title>T</Title><Items><Item><ID>f</ID><TYPE>select</TYPE><SItem><Text>A</Text><Value>1</Value></SItem></Item></Items>"));
@@ -146,7 +153,7 @@ namespace CalraRel.Tests
                     new ContentItem { Type = -4, URL = "12", Txt = "t" },
                     new ContentItem { Type = -5, URL = "13", Txt = "t" },
                     new ContentItem { Type = 1, URL = "http://x.example/?a=1&b=2", Txt = "t" },
-                    new ContentItem { Type = 2, IMGURL = "http://x.example/i.png", Txt = "t" },
+                    new ContentItem { Type = 2, IMGURL = "http://x.example/i.png?w=1&h=2", Txt = "t" },
                     new ContentItem { Type = 3, URL = "u", IMGURL = "i", Txt = "t" },
                     new ContentItem { Type = 5, URL = "m.mp3" },
                     new ContentItem { Type = 8, URL = "http://x.example/", Txt = "t" }
@@ -160,7 +167,7 @@ namespace CalraRel.Tests
             Assert.Contains("<a href=\"about:actionitems:12\">t</a>", html);
             Assert.Contains("<a href=\"about:actionitem:13\">t</a>", html);
             Assert.Contains("<a href=\"about:link:http://x.example/?a=1&amp;b=2\">t</a>", html);
-            Assert.Contains("<a href=\"about:image:http://x.example/i.png\"><img src=\"http://api.example/utility/ImageShow.ashx?u=http://x.example/i.png\"", html);
+            Assert.Contains("<a href=\"about:image:http://x.example/i.png?w=1&amp;h=2\"><img src=\"http://api.example/utility/ImageShow.ashx?u=http%3A%2F%2Fx.example%2Fi.png%3Fw%3D1%26h%3D2\"", html);
             Assert.Contains("<a href=\"about:linkorimg:u:i\">", html);
             Assert.Contains("<a href=\"about:down:m.mp3\">", html);
             Assert.Contains("<a href=\"http://x.example/\">t</a>", html);

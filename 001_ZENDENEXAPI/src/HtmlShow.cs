@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using ZENDENEX.FUNC;
 using ZENDENEX.MODEL;
@@ -68,7 +69,7 @@ namespace ZENDENEX.API
                                     tmp.Append("<a href=\"about:action:" + HtmlAttribute(item.URL) + "\">");
                                     if (!string.IsNullOrEmpty(item.IMGURL))
                                     {
-                                        tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HtmlAttribute(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
+                                        tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
                                     }
                                     else
                                     {
@@ -78,7 +79,7 @@ namespace ZENDENEX.API
                                 }
                                 else if (!string.IsNullOrEmpty(item.IMGURL))
                                 {
-                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HtmlAttribute(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
+                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
                                     tmp.Append("<br/>");
                                 }
                                 else
@@ -96,7 +97,7 @@ namespace ZENDENEX.API
                                 if (showImg)
                                 {
                                     tmp.Append("<a href=\"about:image:" + HtmlAttribute(item.IMGURL) + "\">");
-                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HtmlAttribute(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
+                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
                                     tmp.Append("</a><br/>");
                                 }
                                 else
@@ -108,7 +109,7 @@ namespace ZENDENEX.API
                                 if (showImg)
                                 {
                                     tmp.Append("<a href=\"about:linkorimg:" + HtmlAttribute(item.URL) + ":" + HtmlAttribute(item.IMGURL) + "\">");
-                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HtmlAttribute(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
+                                    tmp.Append("<img src=\"" + ApplicationAPIName + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(item.IMGURL) + "\" alt=\"" + item.Txt.Unicode2HTML() + "\" />");
                                     tmp.Append("</a><br/>");
                                 }
                                 else

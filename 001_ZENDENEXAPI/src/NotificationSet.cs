@@ -8,8 +8,8 @@ namespace ZENDENEX.API
 	{
 		public void PushNotification()
 		{
-			// Find reuses a channel that survived an earlier run; its handlers are not attached
-			// again here, so only a freshly created channel reports address changes.
+			// Find reuses a channel that survived an earlier run; its handlers are attached again
+			// below, so it reports address changes as a freshly created channel does.
 			channel = HttpNotificationChannel.Find("PushNotificationURL");
 			
 			if (channel == null)
@@ -34,6 +34,9 @@ namespace ZENDENEX.API
  
 					return;
 				}
+
+				channel.ChannelUriUpdated += new EventHandler<NotificationChannelUriEventArgs>(channel_ChannelUriUpdated);
+				channel.ErrorOccurred += new EventHandler<NotificationChannelErrorEventArgs>(channel_ErrorOccurred);
 
 				// Toast is unbound first so the stored setting alone decides below whether it is
 				// bound again.

@@ -42,6 +42,7 @@ namespace ZENDENEX.API.http
 
         private string header = "--";
         private string lineBreak = "\r\n";
+        private string boundary;
 
         #region 上传图片接口
 
@@ -53,6 +54,11 @@ namespace ZENDENEX.API.http
             if (IsPost)
             {
                 posthttpRequest = httpRequest.CreateRequest("POST", Url, Timeout);
+
+                // The content type must be set before the request stream is asked for, and its
+                // boundary must match the one used in the body.
+                boundary = header + StringFun.GenerateRndNonce();
+                posthttpRequest.ContentType = "multipart/form-data; boundary=" + boundary;
                 posthttpRequest.BeginGetRequestStream(
                     GetPostFileRequestStreamCallback,
                     posthttpRequest);
@@ -76,11 +82,7 @@ namespace ZENDENEX.API.http
             var postStream = posthttpRequest.EndGetRequestStream(asynchronousResult);
 
             var files = this.Files;
-            var hdr = header + StringFun.GenerateRndNonce();
-
-            // The content type must be set before anything is written, and its boundary must match
-            // the one used in the body.
-            posthttpRequest.ContentType = "multipart/form-data; boundary=" + hdr;
+            var hdr = boundary;
 
             using (MemoryStream ms = new MemoryStream())
             {

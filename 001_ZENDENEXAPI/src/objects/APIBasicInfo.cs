@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using ZENDENEX.MODEL;
@@ -309,17 +310,16 @@ namespace ZENDENEX.API.objects
                    element.Element("Title") == null ? string.Empty : element.Element("Title").Value;
                 mapListItem.Vehicle =
                   element.Element("Vehicle") == null ? string.Empty : element.Element("Vehicle").Value;
-                // double.Parse follows the current thread culture. A value such as "31.5" is read
-                // under that culture's decimal separator, and any text that does not parse makes
-                // the whole item null.
+                // The server writes coordinates with a dot, so they are read in the invariant
+                // culture; any text that does not parse makes the whole item null.
                 mapListItem.Latitude =
-                   element.Element("Latitude") == null ? 0 : double.Parse(element.Element("Latitude").Value);
+                   element.Element("Latitude") == null ? 0 : double.Parse(element.Element("Latitude").Value, CultureInfo.InvariantCulture);
                 mapListItem.Longitude =
-                   element.Element("Longitude") == null ? 0 : double.Parse(element.Element("Longitude").Value);
+                   element.Element("Longitude") == null ? 0 : double.Parse(element.Element("Longitude").Value, CultureInfo.InvariantCulture);
                 mapListItem.ForeignLatitude =
-                  element.Element("ForeignLatitude") == null ? 0 : double.Parse(element.Element("ForeignLatitude").Value);
+                  element.Element("ForeignLatitude") == null ? 0 : double.Parse(element.Element("ForeignLatitude").Value, CultureInfo.InvariantCulture);
                 mapListItem.ForeignLongitude =
-                   element.Element("ForeignLongitude") == null ? 0 : double.Parse(element.Element("ForeignLongitude").Value);
+                   element.Element("ForeignLongitude") == null ? 0 : double.Parse(element.Element("ForeignLongitude").Value, CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {

@@ -100,8 +100,9 @@ namespace ZENDENEX.API.objects
                                     if (!string.IsNullOrEmpty(contentItem.IMGURL))
                                     {
                                         // Images from the content pass through the API's image
-                                        // proxy, with the original address as the "u" query value.
-                                        htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + Attr(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
+                                        // proxy, with the original address URL-encoded as the "u"
+                                        // query value.
+                                        htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
                                     }
                                     else
                                     {
@@ -111,7 +112,7 @@ namespace ZENDENEX.API.objects
                                 }
                                 else if (!string.IsNullOrEmpty(contentItem.IMGURL))
                                 {
-                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + Attr(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
+                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
                                     htmlstr.Append("<br/>");
                                 }
                                 else
@@ -158,7 +159,7 @@ namespace ZENDENEX.API.objects
                                 if (showImg)
                                 {
                                     htmlstr.Append("<a href=\"about:image:" + Attr(contentItem.IMGURL) + "\">");
-                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + Attr(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
+                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
                                     htmlstr.Append("</a><br/>");
                                 }
                                 else
@@ -170,7 +171,7 @@ namespace ZENDENEX.API.objects
                                 if (showImg)
                                 {
                                     htmlstr.Append("<a href=\"about:linkorimg:" + Attr(contentItem.URL) + ":" + Attr(contentItem.IMGURL) + "\">");
-                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + Attr(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
+                                    htmlstr.Append("<img src=\"" + apiServer + "/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(contentItem.IMGURL) + "\" alt=\"" + StringFun.Unicode2HTML(contentItem.Txt) + "\" />");
                                     htmlstr.Append("</a><br/>");
                                 }
                                 else

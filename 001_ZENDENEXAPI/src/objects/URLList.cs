@@ -183,18 +183,17 @@ namespace ZENDENEX.API.objects
         /// <param name="noOptimize">是否不进行优化 1 不进行优化 0 进行优化</param>
         public static string HtmlShowURL(string u, string sTxt, int sPos, int refresh, int nav, int noOptimize)
         {
-            // u is inserted unencoded while sTxt is URL-encoded, so any '&' or '=' inside u
-            // becomes part of this query string.
-            return isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/HtmlShow.ashx?u=" + u + "&STxt="
+            // u and sTxt are URL-encoded, so an '&' or '=' inside them stays part of their value.
+            return isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/HtmlShow.ashx?u=" + HttpUtility.UrlEncode(u) + "&STxt="
                 + HttpUtility.UrlEncode(sTxt) + "&SPos=" + sPos + "&Refresh=" + refresh + "&EncryptUserInfo=" + isolatedStorage.ReadIsolatedStorageSetting(storageKey.EncryptUserInfoKey) + "&PageSize=99999999&Nav="
                 + nav + "&NoOptimize=" + noOptimize + isolatedStorage.ReadIsolatedStorageSetting(storageKey.URLParamsKey) + "&time=" + DateTime.Now.Millisecond;
         }
 
         public static string ImageShowURL(string u, int refresh, int limitWidth,string imageType, int showOrg)
         {
-            // u and imageType go in unencoded; refresh, limitWidth and showOrg are written as
-            // plain integers.
-            string url = isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/ImageShow.ashx?u=" + u + "&refresh=" + refresh + "&LimitWidth=" + limitWidth + "&ImageType=" + imageType +
+            // u is URL-encoded and imageType goes in unencoded; refresh, limitWidth and showOrg are
+            // written as plain integers.
+            string url = isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(u) + "&refresh=" + refresh + "&LimitWidth=" + limitWidth + "&ImageType=" + imageType +
                 "&showOrg=" + showOrg + "&EncryptUserInfo=" + isolatedStorage.ReadIsolatedStorageSetting(storageKey.EncryptUserInfoKey) + isolatedStorage.ReadIsolatedStorageSetting(storageKey.URLParamsKey) + "&time=" + DateTime.Now.Millisecond;
             return url;
         }
