@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using CalraRel.Controls;
@@ -39,12 +40,13 @@ namespace CalraRel.Tests
         }
 
         /// <summary>Opens the list as a channel's action does: PageNavigation from the current page.</summary>
-        private static Phone OpenList(Phone phone, long actionID, int uiControl)
+        private static Phone OpenList(Phone phone, long actionID, int uiControl, string actionParam = null)
         {
             ActionItem action = new ActionItem();
             action.ActionID = actionID;
             action.ActionType = 1;
             action.UIControl = uiControl;
+            action.ActionParam = actionParam;
             Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, action, "/MainPage.xaml"));
             phone.Wait();
             return phone;
@@ -126,6 +128,82 @@ namespace CalraRel.Tests
                 phone.Wait();
                 Assert.Contains(list.Item5, Shown(phone, list.Item5));
             }
+        }
+
+        /// <summary>The list control that the current page's ListGrid holds.</summary>
+        private static UserControl ListControl(Phone phone)
+        {
+            return (UserControl)((ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single()).Children.Single();
+        }
+
+        [Fact]
+        public void ARefreshedListOfStyleThreeOrFourPagesOnBelowItsFirstPageUpToTheLast()
+        {
+            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            foreach (Tuple<int, int, string, string, string> list in new[]
+            {
+                Tuple.Create(205, 4, "快讯", "道路施工", "音乐节"), Tuple.Create(203, 3, "精选", "周末去哪儿", "本周推荐"),
+            })
+            {
+                OpenList(phone, list.Item1, list.Item2);
+                Shown(phone, list.Item4);
+                phone.Bar("刷新");
+                phone.Wait();
+                Shown(phone, list.Item4);
+                phone.Tap("更多>>");
+                phone.Wait();
+                string screen = Shown(phone, list.Item5);
+                Assert.Contains(list.Item4, screen);
+                Assert.DoesNotContain("更多>>", screen);
+                Assert.Equal(screen.IndexOf("TextBlock: " + list.Item3), screen.LastIndexOf("TextBlock: " + list.Item3));
+            }
+            // Style 3: three tiles on the first page (the last row half full) and one on the second, each in a place of its own.
+            Canvas tiles = (Canvas)ListControl(phone).FindName("canvasContentList");
+            Assert.Equal(4, tiles.Children.Select(t => ((FrameworkElement)t).Margin).Distinct().Count());
+        }
+
+        [Fact]
+        public void ListsOfStyleThreeAndFourRunEachRowsActionAndGoBackOneStepAtATime()
+        {
+            // 快讯's first row has only a button; the second row still opens its own content.
+            Phone phone = OpenList(205, 4);
+            Shown(phone, "道路施工");
+            phone.Tap("道路施工");
+            phone.Wait();
+            Shown(phone, "page: /show/ShowContent.xaml");
+            Assert.StartsWith("/show/ShowContent.xaml", phone.Frame.CurrentSource.OriginalString);
+
+            // A category list opened first has no screen to go back to.
+            foreach (int style in new[] { 3, 4 })
+            {
+                OpenList(phone, 201, style, "&Cata=2");
+                Assert.DoesNotContain("[返回]", Shown(phone, "海外展会开幕"));
+            }
+
+            // 国际, then 国内 (its row 体育赛事预告), back, 国内 again and its next page by selecting the "more" row.
+            OpenList(phone, 201, 4);
+            Shown(phone, "国际");
+            phone.Tap("国际");
+            phone.Wait();
+            Shown(phone, "海外展会开幕");
+            phone.Tap("体育赛事预告");
+            phone.Wait();
+            Shown(phone, "城市公园开放");
+            phone.Bar("返回");
+            phone.Wait();
+            Shown(phone, "海外展会开幕");
+            phone.Tap("体育赛事预告");
+            phone.Wait();
+            Shown(phone, "城市公园开放");
+            ListBox rows = (ListBox)ListControl(phone).FindName("itemList");
+            Dispatcher.UI.BeginInvoke(() => rows.SelectedIndex = rows.Items.Count - 1);
+            phone.Wait();
+            Shown(phone, "图书馆延长开放");
+            phone.Bar("返回");
+            phone.Wait();
+            string screen = Shown(phone, "海外展会开幕");
+            Assert.Contains("[返回]", screen);
+            Assert.DoesNotContain("城市公园开放", screen);
         }
 
         [Fact]

@@ -372,7 +372,8 @@ namespace CalraRel.Controls
                     i++;
                     if ((listInfo.actionItems != null && listInfo.actionItems.Count > 0) || listInfo.HasBack)
                     {
-                        if (listInfo.HasBack)
+                        // Back is offered only when the history holds a screen before this one.
+                        if (listInfo.HasBack && backActionItems.Count > 1)
                         {
                             ApplicationBarIconButton backBarIconButton = new ApplicationBarIconButton();
                             backBarIconButton.Text = "返回";
@@ -539,10 +540,10 @@ namespace CalraRel.Controls
                                         {
                                             if (actionItem.DefaultAction)
                                             {
-                                                // DefaultAction items get no button; they are queued
-                                                // in _actionItems so that tapping the row runs them,
-                                                // and the button strip collapses to zero height.
-                                                _actionItems.Add(actionItem);
+                                                // DefaultAction items get no button; the row's first
+                                                // one is stored in _actionItems below so that tapping
+                                                // the row runs it, and the button strip collapses to
+                                                // zero height.
                                                 // Once any default action is seen, the strip height
                                                 // is set to 0 even if other buttons were already
                                                 // added to it.
@@ -567,6 +568,9 @@ namespace CalraRel.Controls
                                         panelAllContent.Children.Add(actionStackPanel);
                                     }
                                     #endregion
+                                    // Every "C" row stores one entry, its first default action or
+                                    // null, so the row index is also its index in _actionItems.
+                                    _actionItems.Add(cItem.actionItems == null ? null : cItem.actionItems.FirstOrDefault(a => a.DefaultAction));
                                     item.Content = panelAllContent;
                                     item.Tag = "C";
                                     this.itemList.Items.Add(item);
@@ -694,8 +698,8 @@ namespace CalraRel.Controls
                         #region 显示更多
 
                         // A "more" row is added only when the response has more than one page and
-                        // the current page is still within the total.
-                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage <= listInfo.pageInfo.TotalPages)
+                        // the current page is before the last one.
+                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage < listInfo.pageInfo.TotalPages)
                         {
                             ListBoxItem item = new ListBoxItem();
 
@@ -756,18 +760,16 @@ namespace CalraRel.Controls
                     #endregion
                     #region 根据不同的界面操作显示ApplicationBar
                     // The app bar is shown only when at least one button was added, and the
-                    // refresh and page-load flags are reset here.
+                    // refresh, page-load, clear and back flags are reset here.
                     if (_appBar!=null&&_appBar.Buttons!=null&&_appBar.Buttons.Count>0)
                     {
                         _appBar.IsVisible = true;
                         this.isRefresh = false;
                         this.isLoading = false;
-                        // Once only one history entry is left, the back state is cleared so the
-                        // next navigation is recorded again.
-                        if (backActionItems.Count < 2)
-                        {
-                            isBack = false;
-                        }
+                        _Clear = false;
+                        // The bind of a back step ends back mode, so the next navigation is
+                        // recorded again.
+                        isBack = false;
                         if (!string.IsNullOrEmpty(_pivoteName))
                         {
                             if (navActionItems != null && navActionItems.Count > 0)
@@ -865,8 +867,7 @@ namespace CalraRel.Controls
             {
                 isBack = true;
                 // The last entry in backActionItems is the list on screen, so the entry at Count-2
-                // is the previous list; it needs at least two entries, otherwise the index is out
-                // of range.
+                // is the previous list; the button is offered only while there are two entries.
                 ActionItem action = backActionItems[backActionItems.Count - 2];
                 // The current list is dropped before the previous one is reloaded, so a repeated
                 // "返回" walks one step further back each time.
@@ -943,8 +944,10 @@ namespace CalraRel.Controls
                         btnMore.Content = Message.ReturnErrorInfo(-3);
                     }
                     
+                    // isLoading keeps the page load out of the history, as for the button;
                     // currentPage is increased before the request because LoadListData builds the
                     // URL from it.
+                    isLoading = true;
                     currentPage++;
                     LoadListData(_actionItem);
                 }
@@ -965,9 +968,8 @@ namespace CalraRel.Controls
                 else if ((this.itemList.Items[this.itemList.SelectedIndex] as ListBoxItem).Tag.ToString().ToLower() == "c")
                 {
                                
-                    // As with "L" rows, the row index is used as the _actionItems index; "C" rows
-                    // add entries only for actions marked DefaultAction, so the order in which
-                    // they are appended decides which action a row opens.
+                    // As with "L" rows, the row index is used as the _actionItems index; a "C" row
+                    // stores its first DefaultAction, or null when it has none.
                     ActionItem actionItem = _actionItems[this.itemList.SelectedIndex];     
                     if(actionItem !=null)
                     {

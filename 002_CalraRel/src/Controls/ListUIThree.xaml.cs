@@ -272,9 +272,9 @@ namespace CalraRel.Controls
                         }
 
                     }
-                    // On a cleared load the layout cursor, stored navigation and tiles are reset.
-                    // Otherwise new tiles are appended below the existing ones, which is how
-                    // paging grows the list.
+                    // On a cleared load the layout cursor, stored navigation and tiles are reset;
+                    // the flag is set back once the bind is done. Otherwise new tiles are appended
+                    // below the existing ones, which is how paging grows the list.
                     if (this._Clear)
                     {
                         this.channelMarginTop = 0;//Canvas上下间隔
@@ -293,14 +293,15 @@ namespace CalraRel.Controls
                                 this.canvasContentList.Children.Remove(ubutton);
                                 // Removing the old "more" button also takes back the space
                                 // reserved below it, so the next page's tiles start where the
-                                // button was. For example, with the button at top 700, height 80
-                                // and marginBottom 100, the previous layout ended at 880, and 880
-                                // - 80 - 100 = 700.
-                                this.channelMarginTop = this.channelMarginTop - this.buttonMoreHeight - this.marginBottom;
+                                // button was, even when a short page stretched the layout to the
+                                // visible area.
+                                this.channelMarginTop = (ubutton as Button).Margin.Top;
                                 break;
                             }
                         }
                     }
+                    // The title and summary of the previous bind are replaced, not added to.
+                    this.panelTitle.Children.Clear();
                     TextBlock title = new TextBlock();
                     if (!string.IsNullOrEmpty(this.listInfo.Title))
                     {
@@ -389,7 +390,8 @@ namespace CalraRel.Controls
                     //加载导航元素
                     if ((this.listInfo.actionItems != null && this.listInfo.actionItems.Count > 0) || this.listInfo.HasBack)
                     {
-                        if (this.listInfo.HasBack)
+                        // Back is offered only when the history holds a screen before this one.
+                        if (this.listInfo.HasBack && this.backActionItems.Count > 1)
                         {
                             ApplicationBarIconButton _btnBack = new ApplicationBarIconButton();
                             _btnBack.Text = "返回";
@@ -485,12 +487,12 @@ namespace CalraRel.Controls
                                     cButton.Margin = new Thickness(0.0, channelMarginTop, 0.0, 0.0);
                                     cButton.Click += new RoutedEventHandler(this.btnAction_Click);
                                     // Tiles are placed through Margin and not Canvas.Left. The
-                                    // first column keeps left 0 and only the second column uses
-                                    // the running offset. With width 480: tile 1 sits at left 0,
-                                    // then the offset becomes 230; tile 2 sits at 230, then the
-                                    // offset becomes 460 + 30 = 490. That is more than 480, so the
-                                    // offset wraps to 0 and top grows by 350.
-                                    if (gridColumns % 2 == 0)//模两列
+                                    // first column keeps left 0 and every later column uses the
+                                    // running offset. With width 480: tile 1 sits at left 0, then
+                                    // the offset becomes 230; tile 2 sits at 230, then the offset
+                                    // becomes 460 + 30 = 490. A tile there would end past 480, so
+                                    // the offset wraps to 0 and top grows by 350.
+                                    if (gridColumns > 1)
                                     {
                                         cButton.Margin = new Thickness(channelMarginLeft, channelMarginTop, 0.0, 0.0);
                                     }
@@ -516,11 +518,9 @@ namespace CalraRel.Controls
                                     {
                                         channelMarginLeft = channelMarginLeft + channelImageMargin;
                                     }
-                                    // The row wraps once the next left offset would pass the
-                                    // canvas width. At widths of 490 or more a third tile fits on
-                                    // a row, but it still gets left 0 because gridColumns is then
-                                    // odd.
-                                    if (channelMarginLeft > this.canvasContentList.Width)
+                                    // The row wraps once a tile at the next left offset would
+                                    // pass the canvas width.
+                                    if (channelMarginLeft + this.channelImageWidth > this.canvasContentList.Width)
                                     {
                                         channelMarginLeft = 0;//Canvas水平方向分布
                                         gridColumns = 1;
@@ -563,7 +563,7 @@ namespace CalraRel.Controls
                                     lButton.Style = this.picButtonMouseEnterStyle;
                                     lButton.Margin = new Thickness(0.0, channelMarginTop, 0.0, 0.0);
                                     lButton.Click += new RoutedEventHandler(this.btnAction_Click);
-                                    if (gridColumns % 2 == 0)//模两列
+                                    if (gridColumns > 1)
                                     {
                                         lButton.Margin = new Thickness(channelMarginLeft, channelMarginTop, 0.0, 0.0);
                                     }
@@ -586,7 +586,7 @@ namespace CalraRel.Controls
                                     {
                                         channelMarginLeft = channelMarginLeft + channelImageMargin;
                                     }
-                                    if (channelMarginLeft > this.canvasContentList.Width)
+                                    if (channelMarginLeft + this.channelImageWidth > this.canvasContentList.Width)
                                     {
                                         channelMarginLeft = 0;//Canvas水平方向分布
                                         gridColumns = 1;
@@ -595,10 +595,15 @@ namespace CalraRel.Controls
                                 }
                             }
                         }
-                        // "more" appears while the current page does not exceed TotalPages and
-                        // there is more than one page. It is named "more" so that the next bind
-                        // can find and remove it.
-                        if (this.listInfo.pageInfo != null && this.listInfo.pageInfo.TotalPages > 1 && this.currentPage <= this.listInfo.pageInfo.TotalPages)
+                        // A part-filled last row is closed, so that "more" and the next page's
+                        // tiles start below it instead of on top of its tiles.
+                        if (channelMarginLeft > 0)
+                        {
+                            channelMarginTop = channelMarginTop + this.channelImageHeight;
+                        }
+                        // "more" appears while the current page is before the last one. It is
+                        // named "more" so that the next bind can find and remove it.
+                        if (this.listInfo.pageInfo != null && this.listInfo.pageInfo.TotalPages > 1 && this.currentPage < this.listInfo.pageInfo.TotalPages)
                         {
                             Button more = new Button();
                             more.Margin = new Thickness(0.0, channelMarginTop, 0.0, 0.0);
@@ -654,12 +659,10 @@ namespace CalraRel.Controls
                         this._appBar.IsVisible = true;
                         this.isRefresh = false;
                         this.isLoading = false;
-                        // isBack stays set until the history falls below two entries, which keeps
-                        // later binds from pushing entries while the user is still stepping back.
-                        if (this.backActionItems.Count < 2)
-                        {
-                            this.isBack = false;
-                        }
+                        this._Clear = false;
+                        // The bind of a back step ends back mode, so the next forward load is
+                        // recorded in the history again.
+                        this.isBack = false;
                         // Navigation is saved per tab only when a tab name was given.
                         if (!string.IsNullOrEmpty(this._pivoteName))
                         {
@@ -736,7 +739,7 @@ namespace CalraRel.Controls
                 this.isBack = true;
                 // Back goes to the entry before last and drops the last one. This needs at least
                 // two entries, and the control offers the button only when the service sets
-                // HasBack.
+                // HasBack and the history has them.
                 ActionItem _actionBackItem = this.backActionItems[this.backActionItems.Count - 2];
                 this.backActionItems.RemoveAt(this.backActionItems.Count - 1);
                 this.ActionResult(_actionBackItem);
