@@ -1,6 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using PhoneHost;
 using Xunit;
@@ -42,6 +46,47 @@ namespace CalraRel.Tests
                 seen += phone.Screen();
             }
             return seen;
+        }
+
+        /// <summary>Runs act while every request gets body as its reply (a server that answers in a shape of its own), then points the proxy back.</summary>
+        internal static void Replying(string body, Action act)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: "
+                + Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body);
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        {
+                            StreamReader request = new StreamReader(client.GetStream(), Encoding.ASCII);
+                            while (!string.IsNullOrEmpty(request.ReadLine()))
+                            {
+                            }
+                            client.GetStream().Write(reply, 0, reply.Length);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    // The listener stopped.
+                }
+            }) { IsBackground = true }.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                listener.Stop();
+            }
         }
 
         private static string[] Subscribed()
@@ -130,9 +175,11 @@ namespace CalraRel.Tests
             Assert.Contains("106", Subscribed());
             Assert.DoesNotContain("101", Subscribed());
 
+            int navigations = phone.Navigations.Count;
             phone.Back();
             string home = WaitFor(phone, "周边");
             Assert.Contains("page: /MainPage.xaml", home);
+            Assert.Equal(new[] { "/MainPage.xaml?refresh=1" }, phone.Navigations.Skip(navigations));
             Assert.DoesNotContain("新闻", home.Substring(home.LastIndexOf("page: /MainPage.xaml")));
         }
 
@@ -147,6 +194,22 @@ namespace CalraRel.Tests
             string screen = WaitFor(phone, "Button 106");
             Assert.Contains("Button 106: 添加", screen);
             Assert.Contains("登录已失效，请重新登录", screen);
+        }
+
+        [Fact]
+        public void ChannelRepliesWithoutAStatusOfferTheRetry()
+        {
+            Phone phone = SignedIn("/ChannleManage.xaml");
+            WaitFor(phone, "周边");
+            Replying("<Zendenex></Zendenex>", () =>
+            {
+                phone.Answer(true);
+                phone.Answer(false);
+                phone.Tap("106");
+                string screen = WaitFor(phone, "loadText: 由于服务器返回数据格式错误");
+                Assert.False(phone.Closed, screen);
+                Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith("message box: ") && l.Contains("数据解析失败")));
+            });
         }
     }
 }

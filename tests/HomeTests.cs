@@ -84,6 +84,24 @@ namespace CalraRel.Tests
         }
 
         [Fact]
+        public void AHomeReplyWithoutAStatusAndNoCachedListOffersTheRetry()
+        {
+            Phone.WipeStore();
+            storage.ClearCacheFiles(true);
+            storage.WirteIsolatedStorageSetting(key.EncryptUserInfoKey, "saved-token", true);
+            ChannelTests.Replying("<Zendenex></Zendenex>", () =>
+            {
+                Phone phone = new Phone();
+                phone.Answer(false);
+                phone.Launch();
+                phone.Wait();
+                string screen = phone.Screen();
+                Assert.False(phone.Closed, screen);
+                Assert.Contains("loadText: 由于服务器返回数据格式错误", screen);
+            });
+        }
+
+        [Fact]
         public void HtmlHomeShowsTheServersPageAndItsLinksOpenChannels()
         {
             server.Server.HomeMode = "html";

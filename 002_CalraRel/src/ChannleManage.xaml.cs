@@ -117,7 +117,7 @@ namespace CalraRel
             {
                 itemInfo = LoadXML.ReturnZIDList(strXML);
 
-                if (itemInfo != null)
+                if (itemInfo != null && itemInfo.statusInfo != null)
                 {
                     // A parsed reply with a false status asks the user to retry; OK reloads and
                     // Cancel leaves the return code shown in the loading area.
@@ -143,7 +143,7 @@ namespace CalraRel
                 }
                 else
                 {
-                    // An unparseable reply offers the same retry choice.
+                    // An unparseable reply, or one without a status, offers the same retry choice.
                     MessageBoxResult result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
@@ -345,8 +345,8 @@ namespace CalraRel
                 else
                 {
                     // On failure, OK reloads the whole list so the buttons match the server again;
-                    // Cancel leaves the page as it is.
-                    MessageBoxResult result = MessageBox.Show(statusInfo.ReturnCode, applicationName, MessageBoxButton.OKCancel);
+                    // Cancel leaves the page as it is. An unparseable reply shows the parse error.
+                    MessageBoxResult result = MessageBox.Show(statusInfo == null ? Message.ReturnErrorInfo(2) : statusInfo.ReturnCode, applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
                         message = Message.ReturnErrorInfo(-2);
@@ -379,7 +379,8 @@ namespace CalraRel
             {
                 // Navigating forward to the home page with refresh=1 makes it reload, so
                 // subscription changes made here show up there; this only happens after at least
-                // one add or remove succeeded.
+                // one add or remove succeeded. The back navigation is cancelled in its place.
+                e.Cancel = true;
                 base.NavigationService.Navigate(new Uri(@"/MainPage.xaml?refresh=1", UriKind.RelativeOrAbsolute));
             }
         }   

@@ -414,7 +414,7 @@ namespace CalraRel
             if (!string.IsNullOrEmpty(strXML))
             {
                 itemInfo = LoadXML.ReturnZIDList(strXML);
-                if (itemInfo != null)
+                if (itemInfo != null && itemInfo.statusInfo != null)
                 {
                     if (itemInfo.statusInfo != null && itemInfo.statusInfo.Status)
                     {
