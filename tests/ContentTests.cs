@@ -103,6 +103,11 @@ namespace CalraRel.Tests
             Phone phone = Content501(out screen);
             phone.Bar("短信分享");
             Assert.Matches(@"opened: SmsComposeTask: .*欢迎使用.*http://s1\.\S+/\?AIID=\d+", ChannelTests.WaitFor(phone, "SmsComposeTask"));
+
+            // A URL that leaves no room for the title is sent whole, without the title.
+            string url = "http://s1.zendenex.cn/?AIID=1&u=" + new string('a', 140);
+            Controls.UIControl.Function.ContentShareBySms(new ZENDENEX.MODEL.SmsShareInfo { Title = "欢迎使用", URL = url });
+            Assert.Contains("opened: SmsComposeTask: (与您分享：)" + url, phone.Screen());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using PhoneHost;
 using Xunit;
 
@@ -13,8 +14,11 @@ namespace CalraRel.Tests
     [Collection("server")]
     public class FormTests
     {
+        private readonly ServerFixture server;
+
         public FormTests(ServerFixture server)
         {
+            this.server = server;
             server.Server.HomeMode = "tiles";
         }
 
@@ -82,10 +86,15 @@ namespace CalraRel.Tests
 
             Fill(phone, "13800138000");
             phone.Tap("女");
+            StringWriter log = new StringWriter();
+            server.Server.Log = TextWriter.Synchronized(log);
             phone.Bar("提交");
             phone.Wait();
+            server.Server.Log = null;
             screen = phone.Screen();
             Assert.Contains("toast: CalraRel: 提交成功", screen);
+            // Only this submit's values are sent, not those of the two refused submits as well.
+            Assert.Single(Regex.Matches(log.ToString(), "&name="));
             Assert.Contains("TextBox name: []", screen);
         }
 

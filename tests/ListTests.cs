@@ -215,6 +215,15 @@ namespace CalraRel.Tests
             Assert.Contains("Button: 取消订阅", screen);
             Assert.DoesNotContain("周边", screen);
 
+            // Back from a content of a followed channel returns to the one list, where it was.
+            phone.Tap("每日要闻");
+            phone.Wait();
+            phone.Tap("城市公园开放");
+            phone.Wait();
+            phone.Back();
+            phone.Wait();
+            Assert.Single(((Grid)phone.Page.FindName("Main")).Children);
+
             phone = ChannelTests.SignedIn("/ZendenexSetting.xaml");
             screen = Shown(phone, "关于");
             Assert.Contains("TextBlock: 设置", screen);

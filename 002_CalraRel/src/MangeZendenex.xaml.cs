@@ -60,9 +60,8 @@ namespace CalraRel
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loaded can fire more than once, so loading only starts while LayoutRoot holds no
-            // more than its single inner grid.
-            if (this.LayoutRoot.Children == null || this.LayoutRoot.Children.Count <= 1)
+            // Loaded can fire more than once, so loading only starts while Main holds no list yet.
+            if (this.Main.Children == null || this.Main.Children.Count == 0)
             {
                 // Hidden before loading; the header shows the loading message instead.
                 appBar.IsVisible = false;

@@ -32,6 +32,9 @@ namespace CalraRel.Controls
         private IsolatedStorage isolatedStorage;
         private WrapPanel wrapPanel;
         private ActionItem submitAction;
+        // The submit action as last sent, and its ActionParam before any field pairs were put in front.
+        private ActionItem submittedAction;
+        private string submitActionParam;
 
         public ActionItem _actionItem { get; set; }
         public Loading _loading { get; set; }
@@ -762,12 +765,19 @@ namespace CalraRel.Controls
                 }
             }
 
-            string _actionParam = submitAction.ActionParam;
+            // The action's own ActionParam is kept from its first submit, so a later submit does not
+            // send the pairs of an earlier one again.
+            if (submittedAction != submitAction)
+            {
+                submittedAction = submitAction;
+                submitActionParam = submitAction.ActionParam;
+            }
+            string _actionParam = submitActionParam;
 
             if (submitAction != null)
             {
                 // The entered pairs are prepended, so a base ActionParam "id=5" with one field
-                // gives "&name=Ann" followed by "id=5".
+                // gives "&name=Ann" followed by "id=5", each time it is submitted.
                 submitAction.ActionParam = actionParam + _actionParam;
                 ActionResult(submitAction);
             }

@@ -109,8 +109,9 @@ namespace CalraRel.Controls.UIControl
             // example, a 40 character URL leaves 140 - 7 - 40 = 93 characters for the title.
             int lurlLen = 140 - ("(与您分享：)" + shareInfo.URL).Length;
             string lcotent = shareInfo.Title;
-            // Only a too long title is cut; a short title is used whole.
-            if (lurlLen < shareInfo.Title.Length) lcotent = shareInfo.Title.Substring(0, lurlLen);
+            // Only a too long title is cut; a short title is used whole, and a URL that leaves no
+            // room drops the title.
+            if (lurlLen < shareInfo.Title.Length) lcotent = shareInfo.Title.Substring(0, Math.Max(lurlLen, 0));
 
             SmsComposeTask sctask = new SmsComposeTask();
             // The body adds one closing parenthesis after the title, so the final text can run one
