@@ -88,8 +88,8 @@ namespace CalraRel
                 urlParams += "&PlusStr=" + Application.Current.Resources["PlusStr"];
                 urlParams += "&OrgSort=" + Application.Current.Resources["OrgSort"];
                 urlParams += "&CType=" + Application.Current.Resources["CType"];
-                // The device id is written in Base64, so the value can contain "+", "/" and "=".
-                urlParams += "&IMEI=" + GetDeviceUniqueId();
+                // The device id is written in Base64, so the value is URL-encoded for its "+", "/" and "=".
+                urlParams += "&IMEI=" + System.Net.HttpUtility.UrlEncode(GetDeviceUniqueId());
                 apiHeader = (Application.Current.Resources["APIHeader"]).ToString();
                 // The API header and URL parameters are saved in isolated storage so that other
                 // code can read them later; only IsolatedStorageException is caught here.
@@ -300,9 +300,9 @@ namespace CalraRel
         {
             StringBuilder strJs = new StringBuilder();
             // Page script that runs every 2 seconds once jQuery is present and rewrites links that
-            // start with "action" to the "about:" scheme. "actionitems" is replaced before
-            // "actionitem", so the longer name is not caught by the shorter one.
-            strJs.Append("setInterval(function () { if (window.jQuery()) {$('a').each(function () { var oldhref = $(this).attr('href'); if (oldhref.substring(0, 6) == 'action') { var newhref = oldhref.replace('actiongroup', 'about:actiongroup:').replace('actionitems','about:actionitems:').replace('actionitem','about:actionitem:');$(this).attr('href', newhref);} });}}, 2000);");
+            // start with "action" to the "about:" scheme. "actionitem" is only replaced at the start
+            // of the link, so it does not match again inside "about:actionitems:".
+            strJs.Append("setInterval(function () { if (window.jQuery()) {$('a').each(function () { var oldhref = $(this).attr('href'); if (oldhref.substring(0, 6) == 'action') { var newhref = oldhref.replace('actiongroup', 'about:actiongroup:').replace('actionitems','about:actionitems:').replace(/^actionitem/,'about:actionitem:');$(this).attr('href', newhref);} });}}, 2000);");
             return strJs.ToString();
         }
 

@@ -46,7 +46,7 @@ namespace CalraRel
         private void ToggleSwitch_Checked(object sender, RoutedEventArgs e)
         {
             NotificationSet(true);
-            // Only turning the switch on writes the stored setting.
+            // Turning the switch on stores it here; UnBindToShellToast stores it as off.
             storage.WirteIsolatedStorageSetting(storageKey.NotificationSetKey, true, true);
             notificationSet.PushNotification();
         }
