@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using CalraRel.Controls;
 using CalraRel.Controls.UIControl;
@@ -204,6 +206,68 @@ namespace CalraRel.Tests
             string screen = Shown(phone, "海外展会开幕");
             Assert.Contains("[返回]", screen);
             Assert.DoesNotContain("城市公园开放", screen);
+        }
+
+        /// <summary>The buttons on the canvas of the list control that the page shows.</summary>
+        private static Button[] Buttons(Phone phone)
+        {
+            ListGrid listGrid = (ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single();
+            Canvas canvas = (Canvas)((FrameworkElement)listGrid.Children.Single()).FindName("canvasContentList");
+            return canvas.Children.OfType<Button>().ToArray();
+        }
+
+        /// <summary>Presses the tile whose action has that name (a tile shows no text of its own to tap).</summary>
+        private static void Press(Phone phone, string actionName)
+        {
+            Button button = Buttons(phone).First(b => b.Tag != null && ((ActionItem)b.Tag).ActionName == actionName);
+            Dispatcher.UI.BeginInvoke(() => typeof(ButtonBase).GetMethod("RaiseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null));
+            phone.Wait();
+        }
+
+        [Fact]
+        public void AStyleOneOrTwoListAppendsPagesAfterARefreshAndKeepsItsHistory()
+        {
+            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            foreach (int uiControl in new[] { 1, 2 })
+            {
+                OpenList(phone, 204, uiControl);
+                Shown(phone, "更多>>");
+                phone.Bar("刷新");
+                phone.Wait();
+                Shown(phone, "更多>>");
+                phone.Tap("更多>>");
+                phone.Wait();
+                string screen = Shown(phone, "u=g3.png");
+                Assert.Contains("u=g1.png", screen);
+                Assert.Contains("u=g3.png", screen);
+                Assert.DoesNotContain("更多>>", screen);
+
+                // A category opened on its own has no earlier list to go back to.
+                ActionItem category = new ActionItem();
+                category.ActionID = 201;
+                category.ActionType = 1;
+                category.UIControl = uiControl;
+                category.ActionParam = "&Cata=2";
+                Dispatcher.UI.BeginInvoke(() => PageNavigation.PageNavigate(phone.Page, category, "/MainPage.xaml"));
+                phone.Wait();
+                Assert.DoesNotContain("[返回]", Shown(phone, "bar:"));
+
+                // Back, then forward again: the forward list is recorded, so back returns to 国际,
+                // not to the whole list.
+                OpenList(phone, 201, uiControl);
+                Shown(phone, "更多>>");
+                Press(phone, "国际");
+                Press(phone, "国内");
+                phone.Bar("返回");
+                phone.Wait();
+                Press(phone, "国内");
+                phone.Bar("返回");
+                phone.Wait();
+                Shown(phone, "[返回]");
+                string[] actions = Buttons(phone).Select(b => b.Tag == null ? "" : ((ActionItem)b.Tag).ActionName).ToArray();
+                Assert.Contains("国内", actions);
+                Assert.DoesNotContain("国际", actions);
+            }
         }
 
         [Fact]

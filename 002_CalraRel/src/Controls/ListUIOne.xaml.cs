@@ -143,9 +143,7 @@ namespace CalraRel.Controls
                                 backActionItems = new Collection<ActionItem>();
 
                             }
-                            // The item passed in is what gets stored, not the backActionItem copy
-                            // built above.
-                            backActionItems.Add(actionItem);
+                            backActionItems.Add(backActionItem);
                         }
                     }
                     catch (Exception er)
@@ -350,7 +348,8 @@ namespace CalraRel.Controls
                     #endregion
                     if (listInfo.actionItems != null && listInfo.actionItems.Count > 0 || listInfo.HasBack)
                     {
-                        if (listInfo.HasBack)
+                        // Back is offered only while the history holds a list before this one.
+                        if (listInfo.HasBack && backActionItems.Count > 1)
                         {
                             #region  添加返回按钮
                             ApplicationBarIconButton backBarIconButton = new ApplicationBarIconButton();
@@ -520,9 +519,9 @@ namespace CalraRel.Controls
                         #endregion                        
                         #region 添加加载更多按钮
                         // A "more" button appears only for multi-page lists while the current page
-                        // is within the total. It reuses the current action item, and its click
+                        // is before the last. It reuses the current action item, and its click
                         // asks for the next page.
-                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage <= listInfo.pageInfo.TotalPages)
+                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage < listInfo.pageInfo.TotalPages)
                         {
                             Button button = new Button();
                             button.Margin = new Thickness(0, marginTop, 0, 0);
@@ -591,11 +590,8 @@ namespace CalraRel.Controls
                         this._appBar.IsVisible = true;
                         isRefresh = false;
                         isLoading = false;
-                        // isBack stays set while the history still has two or more entries.
-                        if (backActionItems.Count < 2)
-                        {
-                            isBack = false;
-                        }
+                        _Clear = false;
+                        isBack = false;
                         // History is persisted only for a named pivot. The back list is saved only
                         // when it has a previous entry to return to.
                         if (!string.IsNullOrEmpty(_pivoteName))
@@ -624,12 +620,13 @@ namespace CalraRel.Controls
                 else
                 {
                     MessageBoxResult result;
-                    // Parsing failed. OK retries from a cleared canvas on the same page number;
-                    // Cancel leaves the error shown.
+                    // Parsing failed. OK retries from a cleared canvas on page 1; Cancel leaves
+                    // the error shown.
                     result = MessageBox.Show(Message.ReturnErrorInfo(2), applicationName, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.OK)
                     {
                         message = Message.ReturnErrorInfo(-3);
+                        currentPage = 1;
                         _Clear = true;
                         ControlShowChange(message);
                         LoadListData(_actionItem);
@@ -649,6 +646,7 @@ namespace CalraRel.Controls
                 if (result == MessageBoxResult.OK)
                 {
                     message = Message.ReturnErrorInfo(-4);
+                    currentPage = 1;
                     _Clear = true;
                     ControlShowChange(message);
                     LoadListData(_actionItem);
@@ -859,6 +857,7 @@ namespace CalraRel.Controls
                                 // cleared canvas.
                                 if (_actionResult.ActionID == 402)
                                 {
+                                    currentPage = 1;
                                     _Clear = true;
                                     this._appBar.IsVisible = false;
                                     LoadListData(_actionItem);
@@ -895,6 +894,7 @@ namespace CalraRel.Controls
                             message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
                             this._appBar.IsVisible = false;
+                            currentPage = 1;
                             _Clear = true;
                             LoadListData(_actionItem);
                         }
@@ -913,6 +913,7 @@ namespace CalraRel.Controls
                         message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
                         this._appBar.IsVisible = false;
+                        currentPage = 1;
                         _Clear = true;
                         LoadListData(_actionItem);
                     }
@@ -931,6 +932,7 @@ namespace CalraRel.Controls
                     message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
                     this._appBar.IsVisible = false;
+                    currentPage = 1;
                     _Clear = true;
                     LoadListData(_actionItem);
                 }

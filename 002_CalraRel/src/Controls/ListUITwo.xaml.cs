@@ -295,7 +295,7 @@ namespace CalraRel.Controls
                             {
                                 backActionItems = new Collection<ActionItem>();
                             }
-                            backActionItems.Add(actionItem);
+                            backActionItems.Add(actionItemBack);
                         }
                     }
                     catch (Exception ex)
@@ -357,7 +357,7 @@ namespace CalraRel.Controls
                             if (string.Equals(((Button)child).Name.ToLower(), "more"))
                             {
                                 canvasContentList.Children.Remove(child);
-                                w -= (channelImageWidth / 2 + marginBottom / 2);
+                                w -= channelImageWidth / 2;
                                 break;
                             }
                         }
@@ -463,7 +463,8 @@ namespace CalraRel.Controls
 
                     if ((listInfo.actionItems != null && listInfo.actionItems.Count > 0) || listInfo.HasBack)
                     {
-                        if (listInfo.HasBack)
+                        // Back is offered only while the history holds a view before this one.
+                        if (listInfo.HasBack && backActionItems.Count > 1)
                         {
                             ApplicationBarIconButton btnBack = new ApplicationBarIconButton();
                             btnBack.Text = "返回";
@@ -631,10 +632,10 @@ namespace CalraRel.Controls
                         }
 
                         #region 动态加载更多
-                        // The "more" tile is added only when there are several pages. Its Tag is
+                        // The "more" tile is added only before the last of several pages. Its Tag is
                         // the current list action, so tapping it reloads this list with the next
                         // page number.
-                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage <= listInfo.pageInfo.TotalPages)
+                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage < listInfo.pageInfo.TotalPages)
                         {
                             Button btnMore = new Button()
                             {
@@ -690,11 +691,8 @@ namespace CalraRel.Controls
                         _appBar.IsVisible = true;
                         isRefresh = false;
                         isLoading = false;
-                        // isBack stays set while more than one history entry remains.
-                        if (backActionItems.Count < 2)
-                        {
-                            isBack = false;
-                        }
+                        _clear = false;
+                        isBack = false;
                         #region 写入导航栏和后退的actionItem
                         if (!string.IsNullOrEmpty(_pivoteName))
                         {
@@ -727,6 +725,7 @@ namespace CalraRel.Controls
                     if (resultMessageBox == MessageBoxResult.OK)
                     {
                         message = Message.ReturnErrorInfo(-3);
+                        currentPage = 1;
                         _clear = true;
                         ControlShowChange(message);
                         LoadListData(this._actionItem);
@@ -744,6 +743,7 @@ namespace CalraRel.Controls
                 if (resultMessageBox == MessageBoxResult.OK)
                 {
                     message = Message.ReturnErrorInfo(-4);
+                    currentPage = 1;
                     _clear = true;
                     ControlShowChange(message);
                     LoadListData(this._actionItem);
@@ -798,7 +798,7 @@ namespace CalraRel.Controls
                 isBack = true;
                 // The last entry is the current view and the one before it is the target. The
                 // current view is removed so the list keeps ending at the visible view. This needs
-                // at least two entries, which HasBack is expected to ensure.
+                // at least two entries, which the bind ensures before it shows the back button.
                 ActionItem action = backActionItems[backActionItems.Count - 2];
                 backActionItems.RemoveAt(backActionItems.Count - 1);
                 ActionResult(action);
@@ -963,6 +963,7 @@ namespace CalraRel.Controls
                                 if (this._actionResult.ActionID == 402)
                                 {
                                     this._appBar.IsVisible = false;
+                                    currentPage = 1;
                                     _clear = true;
                                     LoadListData(this._actionItem);
                                 }
@@ -997,6 +998,7 @@ namespace CalraRel.Controls
                             this._appBar.IsVisible = false;
                             message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
+                            currentPage = 1;
                             _clear = true;
                             LoadListData(this._actionItem);
                         }
@@ -1015,6 +1017,7 @@ namespace CalraRel.Controls
                         this._appBar.IsVisible = false;
                         message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
+                        currentPage = 1;
                         _clear = true;
                         LoadListData(this._actionItem);
                     }
@@ -1033,6 +1036,7 @@ namespace CalraRel.Controls
                     this._appBar.IsVisible = false;
                     message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
+                    currentPage = 1;
                     _clear = true;
                     LoadListData(this._actionItem);
                 }
