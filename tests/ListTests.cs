@@ -271,6 +271,25 @@ namespace CalraRel.Tests
         }
 
         [Fact]
+        public void AStyleOneListLaysItsPicturesAndCategoriesInRowsOfThree()
+        {
+            Phone phone = OpenList(201, 1);
+            Shown(phone, "更多>>");
+            Button[] buttons = Buttons(phone);
+            Assert.Equal(6, buttons.Length);
+            foreach (Button a in buttons)
+            {
+                Assert.True(a.Margin.Left + a.Width <= 480, a.Margin.Left + " + " + a.Width);
+                foreach (Button b in buttons.Where(b => b != a))
+                {
+                    bool apart = a.Margin.Left + a.Width <= b.Margin.Left || b.Margin.Left + b.Width <= a.Margin.Left
+                        || a.Margin.Top + a.Height <= b.Margin.Top || b.Margin.Top + b.Height <= a.Margin.Top;
+                    Assert.True(apart, a.Margin.Left + "," + a.Margin.Top + " overlaps " + b.Margin.Left + "," + b.Margin.Top);
+                }
+            }
+        }
+
+        [Fact]
         public void FollowedChannelsAndSettingsShowTheirListsAndAResultRunsItsAction()
         {
             Phone phone = ChannelTests.SignedIn("/MangeZendenex.xaml");

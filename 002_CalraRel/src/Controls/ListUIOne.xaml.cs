@@ -448,10 +448,10 @@ namespace CalraRel.Controls
                                     {
                                         marginLeft = marginLeft + margin;
                                     }                                   
-                                    // A row wraps only once the x position passes the canvas
+                                    // A row wraps once the next picture would pass the canvas
                                     // width. x then goes back to 0 and y moves down by one picture
                                     // height.
-                                    if (marginLeft > this.canvasContentList.Width)
+                                    if (marginLeft + picWidth > this.canvasContentList.Width)
                                     {
                                         marginLeft = 0;
                                         count = 0;
@@ -481,9 +481,8 @@ namespace CalraRel.Controls
                                     button.Height = picWidth;
                                     button.Content = panel;
                                     button.Style = picButtonMouseEnterStyle;
-                                    // Lyric items are always placed at the left edge. Only the
-                                    // vertical cursor moves for them.
-                                    button.Margin = new Thickness(0, marginTop, 0, 0);
+                                    // Lyric items go on in the rows of the pictures.
+                                    button.Margin = new Thickness(marginLeft, marginTop, 0, 0);
                                     button.Click += new RoutedEventHandler(btnAction_Click);
                                     this.canvasContentList.Children.Add(button);
                                     //默认操作
@@ -504,7 +503,7 @@ namespace CalraRel.Controls
                                     {
                                         marginLeft = marginLeft + margin;
                                     }
-                                    if (marginLeft > this.canvasContentList.Width)
+                                    if (marginLeft + picWidth > this.canvasContentList.Width)
                                     {
                                         marginLeft = 0;
                                         // After a wrap the count restarts at 1 here, unlike 0 in
@@ -517,6 +516,12 @@ namespace CalraRel.Controls
                             }
                         }
                         #endregion                        
+                        // An unfinished last row still takes its height, so what follows goes
+                        // below it.
+                        if (marginLeft > 0)
+                        {
+                            marginTop = marginTop + picWidth;
+                        }
                         #region 添加加载更多按钮
                         // A "more" button appears only for multi-page lists while the current page
                         // is before the last. It reuses the current action item, and its click
