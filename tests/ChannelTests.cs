@@ -116,6 +116,23 @@ namespace CalraRel.Tests
             Assert.Contains("TextBlock: 精选", screen);
             phone.Tap("精选");
             Assert.Contains("保温杯", WaitFor(phone, "保温杯"));
+
+            // An item opened from the second tab names that tab as the way back.
+            phone.Back();
+            WaitFor(phone, "专题");
+            phone.Tap("专题");
+            WaitFor(phone, "快讯");
+            phone.Tap("快讯");
+            WaitFor(phone, "道路施工");
+            phone.Tap("道路施工");
+            WaitFor(phone, "page: /show/ShowContent.xaml");
+            Assert.EndsWith("pageFrom=/show/ZIDShow.xaml?selectIndex=1", phone.Navigations.Last());
+
+            // Reopened with refresh (as a tab's Back result does), the page shows the saved tab.
+            phone.Back();
+            System.Windows.Threading.Dispatcher.UI.BeginInvoke(() => phone.Page.NavigationService.Navigate(new Uri("/show/ZIDShow.xaml?selectIndex=1&refresh=1", UriKind.Relative)));
+            screen = WaitFor(phone, "道路施工");
+            Assert.Contains("道路施工", screen.Substring(screen.LastIndexOf("page: /show/ZIDShow.xaml?selectIndex=1&refresh=1")));
         }
 
         [Fact]

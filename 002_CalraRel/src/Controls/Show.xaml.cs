@@ -325,8 +325,9 @@ namespace CalraRel.Controls
                         if (result == MessageBoxResult.OK)
                         {
                             message = Message.ReturnErrorInfo(-8);
-                            // Retrying calls LoadContentData again, which pushes _actionItem onto
-                            // the back stack again unless isBack or isRefresh is set.
+                            // Retrying is a refresh, so LoadContentData does not push _actionItem
+                            // onto the back stack a second time.
+                            isRefresh = true;
                             LoadContentData();
                         }
                         else
@@ -342,6 +343,7 @@ namespace CalraRel.Controls
                     if (result == MessageBoxResult.OK)
                     {
                         message = Message.ReturnErrorInfo(-8);
+                        isRefresh = true;
                         LoadContentData();
                     }
                     else
@@ -970,7 +972,7 @@ namespace CalraRel.Controls
                     OpenLink(string.Empty, param);
                     break;
                 case "action":
-                    if (contentInfo != null && contentInfo.actionItems.Count > 0)
+                    if (contentInfo != null && contentInfo.actionItems != null && contentInfo.actionItems.Count > 0)
                     {
                         loadBackActionItem = true;
                         // param is taken as an index into the page's action items. A value outside
@@ -1120,9 +1122,8 @@ namespace CalraRel.Controls
 
         void ShowImage(string sourceID)
         {
-            // sourceID is appended to the query unescaped, so it must already be in a form valid
-            // for a URI.
-            mainFrame.Navigate(new Uri("/show/ShowImage.xaml?url=" + sourceID, UriKind.RelativeOrAbsolute));
+            // sourceID is escaped as one query value, so an address with its own query arrives whole.
+            mainFrame.Navigate(new Uri("/show/ShowImage.xaml?url=" + Uri.EscapeDataString(sourceID), UriKind.RelativeOrAbsolute));
         }
 
         void wbContentShow_ScriptNotify(object sender, NotifyEventArgs e)

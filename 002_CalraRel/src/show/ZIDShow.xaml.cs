@@ -107,13 +107,13 @@ namespace CalraRel.show
                     pItem.Margin = new Thickness(0, -5, 0, 0);
                     pItem.Tag = actionItem;
                     ViewChanged.Items.Add(pItem);
-                    // On a first visit the default action is selected; on a refresh the saved
-                    // index is restored only after the sixth tab has been added.
+                    // On a first visit the default action is selected; on a refresh the tab at
+                    // the saved index is selected once it has been added.
                     if (actionItem.DefaultAction && !refresh)
                     {
                         ViewChanged.SelectedIndex = ViewChanged.Items.IndexOf(pItem);
                     }
-                    else if (count > 5 && refresh)
+                    else if (count == selectIndex && refresh)
                     {
                         ViewChanged.SelectedIndex = selectIndex;
                     }
@@ -204,7 +204,7 @@ namespace CalraRel.show
                                     // The origin sent to the control is this page's path with the
                                     // tab index, for example "/show/ZIDShow.xaml?selectIndex=2",
                                     // so the user can come back to the same tab.
-                                    listGrid.PageFrom = pagePath + selectIndex;
+                                    listGrid.PageFrom = pagePath + ViewChanged.SelectedIndex;
                                     listGrid._actionItem = actionItem;
                                     listGrid._loading = this.header;
                                     listGrid._AppBar = appBar;
@@ -224,7 +224,7 @@ namespace CalraRel.show
                                 this.header.ShowLoading(CalraRel.Controls.UIControl.Message.ReturnErrorInfo(-7));
                                 show = new Controls.Show(Width, Height);
                                 show.ApplicationPage = this;
-                                show.PageFrom = pagePath + selectIndex;
+                                show.PageFrom = pagePath + ViewChanged.SelectedIndex;
                                 show._actionItem = actionItem;
                                 show._loading = this.header;
                                 show._AppBar = appBar;
@@ -240,7 +240,7 @@ namespace CalraRel.show
                                 this.header.ShowLoading(CalraRel.Controls.UIControl.Message.ReturnErrorInfo(-5));
                                 form = new Controls.Form(Width, Height);
                                 form.ApplicationPage = this;
-                                form.PageFrom = pagePath + selectIndex;
+                                form.PageFrom = pagePath + ViewChanged.SelectedIndex;
                                 form._actionItem = actionItem;
                                 form._loading = this.header;
                                 form._appBar = appBar;
@@ -252,7 +252,7 @@ namespace CalraRel.show
                             default:
                                 // Actions that cannot be shown in a tab open their own page or
                                 // task instead.
-                                PageNavigation.PageNavigate(this, actionItem, pagePath + selectIndex);
+                                PageNavigation.PageNavigate(this, actionItem, pagePath + ViewChanged.SelectedIndex);
                                 break;
                         }
                         #endregion
@@ -322,7 +322,7 @@ namespace CalraRel.show
         {
             // The image button's Tag holds the image URL and must be set before the button is
             // tapped.
-            this.NavigationService.Navigate(new Uri("/show/ShowImage.xaml?url=" + (sender as Button).Tag.ToString(), UriKind.Relative));
+            this.NavigationService.Navigate(new Uri("/show/ShowImage.xaml?url=" + Uri.EscapeDataString((sender as Button).Tag.ToString()), UriKind.Relative));
         }
         /// <summary>
         /// 消失

@@ -129,9 +129,9 @@ namespace CalraRel.Controls.UIControl
                         break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show("错误：" + ex.Message);
             }
         }
         /// <summary>
