@@ -112,7 +112,10 @@ namespace CalraRel.Tests
         {
             Phone phone = Home();
             Tap(phone, "媒体", "page: /show/OriginalShow.xaml");
+            // Back while the original page still loads a link.
+            ((WebBrowser)phone.Page.FindName("wbOriginal")).Navigate(new Uri("http://www.example.com/next"));
             phone.Back();
+            Assert.False(phone.Closed);
             Assert.Contains("opened: MediaPlayerLauncher: http://media.example/video.mp4", Tap(phone, "视频", "MediaPlayerLauncher"));
         }
 
@@ -127,7 +130,13 @@ namespace CalraRel.Tests
             Assert.StartsWith("page: /show/QRCode.xaml", screen);
             Assert.Contains("您是否要打开http://www.example.com/qr链接? [OK|Cancel] -> OK", screen);
             Assert.Contains("opened: WebBrowserTask: http://www.example.com/qr", screen);
+            // The code still in view is not asked about again.
+            Assert.Single(Regex.Matches(screen, "您是否要打开"));
             phone.Back();
+            // Nor does the shutter key reach the camera of the page left.
+            Dispatcher.UI.BeginInvoke(() => WindowsPhone.Device.PressShutterKeyHalfway());
+            phone.Settle();
+            Assert.False(phone.Closed);
 
             // Another tab first: tapping the selected tab again does not run it.
             Tap(phone, "官网", "WebBrowserTask");

@@ -23,6 +23,12 @@ namespace WindowsPhone
         /// <summary>The image file that the next chooser or the camera gets.</summary>
         public static string NextFile;
 
+        /// <summary>The camera's shutter key pressed half way, as the user does.</summary>
+        public static void PressShutterKeyHalfway()
+        {
+            Microsoft.Devices.CameraButtons.PressHalfway();
+        }
+
         public static void Open(string what)
         {
             lock (Opened)

@@ -120,6 +120,11 @@ namespace CalraRel.show
 
         private void wbOriginal_LoadCompleted(object sender, NavigationEventArgs e)
         {
+            // A load that completes after Back has let go of the browser is left alone.
+            if (wbOriginal == null)
+            {
+                return;
+            }
             // Runs the App.ReplaceHtmlTag script on every loaded page before the browser is made
             // visible.
             wbOriginal.InvokeScript("execScript", App.ReplaceHtmlTag());

@@ -74,9 +74,11 @@ namespace CalraRel.show
 
         void DisplayResult(string text )
         {
-            // Codes that are empty or not recognised as URLs are ignored without feedback.
-            if (!string.IsNullOrEmpty(text) && StringFun.IsURL(text))
+            // Codes that are empty or not recognised as URLs are ignored without feedback, and a
+            // code already asked about is not asked about again until the page is shown anew.
+            if (!string.IsNullOrEmpty(text) && StringFun.IsURL(text) && !_matches.Contains(text))
             {
+                _matches.Add(text);
                 MessageBoxResult messageBox = MessageBox.Show("您是否要打开" + text + "链接?", applicationName, MessageBoxButton.OKCancel);
 
                 if (messageBox == MessageBoxResult.OK)
@@ -222,17 +224,23 @@ namespace CalraRel.show
             // The ApplicationName resource must exist, since a missing key makes ToString throw
             // here.
             applicationName = Application.Current.Resources["ApplicationName"].ToString();
+            _matches.Clear();
 
             _photoCamera = new PhotoCamera();
             _photoCamera.Initialized += OnPhotoCameraInitialized;
             _previewVideo.SetSource(_photoCamera);
 
             // focus the camera on shutter button half-press
-            CameraButtons.ShutterKeyHalfPressed += (o, arg) => _photoCamera.Focus();
+            CameraButtons.ShutterKeyHalfPressed += OnShutterKeyHalfPressed;
 
             base.OnNavigatedTo(e);
         }
         
+
+        void OnShutterKeyHalfPressed(object sender, EventArgs e)
+        {
+            _photoCamera.Focus();
+        }
 
         void OnPhotoCameraInitialized(object sender, CameraOperationCompletedEventArgs e)
         {
@@ -261,8 +269,10 @@ namespace CalraRel.show
 
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
         {
-            // Leaving the page (to the shared item, or back) stops the scan and releases the camera.
+            // Leaving the page (to the shared item, or back) stops the scan, lets go of the shutter
+            // key and releases the camera.
             _timer.Stop();
+            CameraButtons.ShutterKeyHalfPressed -= OnShutterKeyHalfPressed;
             _photoCamera.Dispose();
             base.OnNavigatedFrom(e);
         }

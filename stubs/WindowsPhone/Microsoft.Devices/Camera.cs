@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.Devices: the phone's camera. Its preview is the image file that the phone
 // was given (WindowsPhone.Device.NextFile), read again on each GetPreviewBufferY so a new file is seen,
 // fitted and centred on a white 640 × 480 preview. Initialized is raised on the UI thread shortly
-// after the camera is created, as on the phone.
+// after the camera is created, as on the phone. A disposed camera refuses to focus, as on the phone;
+// the shutter key is pressed half way when the phone says so (WindowsPhone.Device.PressShutterKeyHalfway).
 using System;
 using System.IO;
 using System.Windows;
@@ -25,9 +26,12 @@ namespace Microsoft.Devices
         /// <summary>The sensor's angle to the portrait screen; the phone's back camera reports 90.</summary>
         public double Orientation { get; protected set; }
 
-        /// <summary>Releases the camera; this one holds nothing to release.</summary>
+        protected bool Disposed { get; private set; }
+
+        /// <summary>Releases the camera; it holds nothing to release, but refuses to focus after it.</summary>
         public void Dispose()
         {
+            Disposed = true;
         }
 
         protected void RaiseInitialized()
@@ -91,6 +95,10 @@ namespace Microsoft.Devices
 
         public void Focus()
         {
+            if (Disposed)
+            {
+                throw new ObjectDisposedException("PhotoCamera");
+            }
         }
 
         /// <summary>The file as grey bytes; null when there is none or it is no image (a blank preview).</summary>
@@ -113,11 +121,16 @@ namespace Microsoft.Devices
 
     public static class CameraButtons
     {
-        /// <summary>The shutter key pressed half way; this phone has no shutter key, so it is never raised.</summary>
-        public static event EventHandler ShutterKeyHalfPressed
+        /// <summary>The shutter key pressed half way.</summary>
+        public static event EventHandler ShutterKeyHalfPressed;
+
+        internal static void PressHalfway()
         {
-            add { }
-            remove { }
+            EventHandler pressed = ShutterKeyHalfPressed;
+            if (pressed != null)
+            {
+                pressed(null, EventArgs.Empty);
+            }
         }
     }
 
