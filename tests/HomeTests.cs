@@ -118,6 +118,32 @@ namespace CalraRel.Tests
             server.Server.HomeMode = "web";
             Phone phone = SignedIn(NewName());
             Assert.Contains("WebBrowser CordovaBrowser: CalraRel", phone.Screen());
+
+            // The device ID written on the first load reads back the same on the next.
+            string id = DeviceId();
+            Guid guid;
+            Assert.True(Guid.TryParse(id, out guid), id);
+            phone.Launch();
+            phone.Wait();
+            Assert.Equal(id, DeviceId());
+
+            // An address with a port is an ordinary page; an about: action link still opens its channel.
+            Microsoft.Phone.Controls.WebBrowser browser = ((System.Windows.Controls.Grid)phone.Page.FindName("gridChannel")).Children.OfType<CalraRel.Controls.PGWebBrowser>().Single().Browser;
+            browser.Navigate(new Uri("http://www.example.com:8080/a"));
+            phone.Wait();
+            Assert.Contains("WebBrowser CordovaBrowser: (web page http://www.example.com:8080/a)", phone.Screen());
+            browser.Navigate(new Uri("about:actionitems:101"));
+            phone.Wait();
+            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+        }
+
+        private static string DeviceId()
+        {
+            using (System.IO.IsolatedStorage.IsolatedStorageFile store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication())
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(store.OpenFile("DeviceID.txt", System.IO.FileMode.Open)))
+            {
+                return reader.ReadLine();
+            }
         }
 
         [Fact]

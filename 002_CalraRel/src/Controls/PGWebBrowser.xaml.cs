@@ -205,7 +205,7 @@ namespace CalraRel.Controls
 
                     using (var isoStream = new IsolatedStorageFileStream("DeviceID.txt", FileMode.Create, FileAccess.Write, iso))
                     {
-                        using (var writer = new BinaryWriter(isoStream))
+                        using (var writer = new StreamWriter(isoStream))
                         {
                             writer.Write(deviceid);
                         }
@@ -221,8 +221,11 @@ namespace CalraRel.Controls
 
                 if (sri1 != null)
                 {
-                    StreamReader sr1 = new StreamReader(sri1.Stream);
-                    XDocument doc = XDocument.Parse(sr1.ReadToEnd());
+                    XDocument doc;
+                    using (StreamReader sr1 = new StreamReader(sri1.Stream))
+                    {
+                        doc = XDocument.Parse(sr1.ReadToEnd());
+                    }
                     var names =
                         from results in doc.Descendants("FilePath")
                         select new { path = (string)results.Attribute("Value") };
@@ -350,7 +353,13 @@ namespace CalraRel.Controls
             {
             }
 
-            this.CordovaBrowser.InvokeScript("execScript", new string[] { App.ReplaceHtmlTag() });
+            try
+            {
+                this.CordovaBrowser.InvokeScript("execScript", new string[] { App.ReplaceHtmlTag() });
+            }
+            catch (System.Exception)
+            {
+            }
 
             // Opacity starts at 0 in the XAML, so only the first completed load makes the browser
             // visible and plays RotateIn.
@@ -392,7 +401,9 @@ namespace CalraRel.Controls
 
             string[] urlArray = uri.Split(new char[] { ':' });
 
-            if (urlArray.Length > 2)
+            // Only about: links (about:actionitem:12) are actions; an address with a port or a
+            // colon in its path or query is an ordinary page.
+            if (urlArray.Length > 2 && string.Equals(urlArray[0], "about"))
             {
                 e.Cancel = true;
                 // actionitems and actiongroup are matched case-sensitively, while actionitem is
