@@ -202,7 +202,7 @@ namespace CalraRel.Controls
                             {
                                 backActionItems = new Collection<ActionItem>();
                             }
-                            backActionItems.Add(actionItem);
+                            backActionItems.Add(backAction);
                         }
                     }
                     catch(Exception ex)
@@ -803,6 +803,7 @@ namespace CalraRel.Controls
                     if (R1 == MessageBoxResult.OK)
                     {
                         message = Message.ReturnErrorInfo(-3);
+                        currentPage = 1;
                         _Clear = true;
                         ControlShowChange(message);
                         LoadListData(_actionItem); 
@@ -824,6 +825,7 @@ namespace CalraRel.Controls
                 if (R2 == MessageBoxResult.OK)
                 {
                     message = Message.ReturnErrorInfo(-4);
+                    currentPage = 1;
                     _Clear = true;
                     ControlShowChange(message);
                     LoadListData(_actionItem); 
@@ -1127,6 +1129,7 @@ namespace CalraRel.Controls
                                 // actions, the current list is reloaded from scratch.
                                 if (_actionResult.ActionID == 402)
                                 {
+                                    currentPage = 1;
                                     _Clear = true;
                                     _appBar.IsVisible = false;
                                     LoadListData(_actionItem);
@@ -1163,6 +1166,7 @@ namespace CalraRel.Controls
                         {
                             message = Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
+                            currentPage = 1;
                             _Clear = true;
                             _appBar.IsVisible = false;
                             LoadListData(_actionItem); 
@@ -1183,6 +1187,7 @@ namespace CalraRel.Controls
                     {
                         message = Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
+                        currentPage = 1;
                         _Clear = true;
                         _appBar.IsVisible = false;
                         LoadListData(_actionItem); 
@@ -1204,6 +1209,7 @@ namespace CalraRel.Controls
                 {
                     message = Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
+                    currentPage = 1;
                     _Clear = true;
                     _appBar.IsVisible = false;
                     LoadListData(_actionItem); 

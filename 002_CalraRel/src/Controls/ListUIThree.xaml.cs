@@ -228,7 +228,7 @@ namespace CalraRel.Controls
                             {
                                 this.backActionItems = new Collection<ActionItem>();
                             }
-                            this.backActionItems.Add(actionItem);
+                            this.backActionItems.Add(backActionItem);
                         }
 
                     }
@@ -695,6 +695,7 @@ namespace CalraRel.Controls
                     if (result == MessageBoxResult.OK)
                     {
                         this.message = Message.ReturnErrorInfo(-3);
+                        this.currentPage = 1;
                         this._Clear = true;
                         this.ControlShowChange(this.message);
                         this.LoadListData(this._actionItem);
@@ -714,6 +715,7 @@ namespace CalraRel.Controls
                 if (result == MessageBoxResult.OK)
                 {
                     this.message = Message.ReturnErrorInfo(-4);
+                    this.currentPage = 1;
                     this._Clear = true;
                     this.ControlShowChange(this.message);
                     this.LoadListData(this._actionItem);
@@ -881,6 +883,7 @@ namespace CalraRel.Controls
                                 // cleared reload of the current list.
                                 if (this._actionResult.ActionID == 402)
                                 {
+                                    this.currentPage = 1;
                                     this._Clear = true;
                                     this._appBar.IsVisible = false;
                                     //返回刷新
@@ -913,6 +916,7 @@ namespace CalraRel.Controls
                         {
                             this.message = Message.ReturnErrorInfo(-4);
                             this.ControlShowChange(this.message);
+                            this.currentPage = 1;
                             this._Clear = true;
                             this._appBar.IsVisible = false;
                             this.LoadListData(this._actionItem);
@@ -931,6 +935,7 @@ namespace CalraRel.Controls
                     {
                         this.message = Message.ReturnErrorInfo(-4);
                         this.ControlShowChange(this.message);
+                        this.currentPage = 1;
                         this._Clear = true;
                         this._appBar.IsVisible = false;
                         this.LoadListData(this._actionItem);
@@ -949,6 +954,7 @@ namespace CalraRel.Controls
                 {
                     this.message = Message.ReturnErrorInfo(-4);
                     this.ControlShowChange(this.message);
+                    this.currentPage = 1;
                     this._Clear = true;
                     this._appBar.IsVisible = false;
                     this.LoadListData(this._actionItem);
