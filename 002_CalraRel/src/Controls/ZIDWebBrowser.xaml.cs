@@ -58,7 +58,9 @@ namespace CalraRel.Controls
         {
             string uri = e.Uri.ToString();
             string[] urlArray = uri.Split(new char[] { ':' });
-            if (urlArray.Length > 2)
+            // Only about: links (about:actionitem:12) are actions; an address with a port or a
+            // colon in its path or query is an ordinary page.
+            if (urlArray.Length > 2 && string.Equals(urlArray[0], "about"))
             {
                 e.Cancel = true;
                 if (string.Equals(urlArray[1], "actionitems") || string.Equals(urlArray[1], "actiongroup"))

@@ -104,8 +104,8 @@ namespace CalraRel.show
 
         private void showImageBorder_Tap(object sender, RoutedEventArgs e)
         {
-            // The button's Tag carries the picture address, passed on as the url query value.
-            this.NavigationService.Navigate(new Uri("/show/ShowImage.xaml?url=" + (sender as Button).Tag.ToString(), UriKind.Relative));
+            // The button's Tag carries the picture address, passed on escaped as the url query value.
+            this.NavigationService.Navigate(new Uri("/show/ShowImage.xaml?url=" + Uri.EscapeDataString((sender as Button).Tag.ToString()), UriKind.Relative));
         }
 
         private void imagePanel_Tap(object sender, System.Windows.Input.GestureEventArgs e)
