@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
@@ -90,22 +91,64 @@ namespace CalraRel.Tests
             Assert.Contains("TextBlock: 天气转暖", Shown(phone, "天气转暖"));
         }
 
+        /// <summary>The list control that ListGrid hosts on the current page.</summary>
+        private static UserControl ListControl(Phone phone)
+        {
+            return (UserControl)((ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single()).Children.Single();
+        }
+
         [Fact]
         public void CategoryRowReloadsInPlaceAndTheListsBackReturnsToTheWholeList()
         {
-            Phone phone = OpenList(201, 0);
-            Shown(phone, "国际");
-            phone.Tap("国际");
-            phone.Wait();
-            string screen = Shown(phone, "返回");
-            Assert.Contains("TextBlock: 国际航线增加", screen);
-            Assert.DoesNotContain("城市公园开放", screen);
-            Assert.Contains("[返回]", screen);
+            Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
+            foreach (int style in new[] { 0, 5 })
+            {
+                OpenList(phone, 201, style);
+                Shown(phone, "国际");
+                phone.Tap("国际");
+                phone.Wait();
+                string screen = Shown(phone, "返回");
+                Assert.Contains("TextBlock: 国际航线增加", screen);
+                Assert.DoesNotContain("城市公园开放", screen);
+                Assert.Contains("[返回]", screen);
 
-            phone.Bar("返回");
-            phone.Wait();
-            Assert.Contains("TextBlock: 城市公园开放", Shown(phone, "城市公园开放"));
-            Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+                phone.Bar("返回");
+                phone.Wait();
+                Assert.Contains("TextBlock: 城市公园开放", Shown(phone, "城市公园开放"));
+                Assert.StartsWith("/show/ShowList.xaml", phone.Frame.CurrentSource.OriginalString);
+
+                // 国内 pages on below its first page when the "more" row itself is tapped; its last page has
+                // no "more" and one header, and back still returns to the whole list.
+                phone.Tap("国内");
+                phone.Wait();
+                Shown(phone, "返回");
+                ListBox rows = (ListBox)ListControl(phone).FindName("itemList");
+                Dispatcher.UI.BeginInvoke(() => rows.SelectedItem = rows.Items.Cast<ListBoxItem>().Single(r => "loading".Equals(r.Tag)));
+                phone.Wait();
+                screen = Shown(phone, "图书馆延长开放");
+                Assert.Contains("TextBlock: 城市公园开放", screen);
+                Assert.DoesNotContain("更多>>", screen);
+                Assert.Single(screen.Split('\n'), line => line.Contains("每页三条"));
+                phone.Bar("返回");
+                phone.Wait();
+                Assert.Contains("TextBlock: 国际航线增加", Shown(phone, "国际航线增加"));
+
+                // With three entries stacked, back goes to 国际; its row 体育赛事预告 (after a row without
+                // a default action) opens list 204 in place, which is stacked in turn.
+                phone.Tap("国际");
+                phone.Wait();
+                Shown(phone, "返回");
+                ActionItem cata = new ActionItem { ActionID = 201, ActionType = 1, UIControl = style, ActionParam = "&Cata=2" };
+                Collection<ActionItem> stack = new Collection<ActionItem> { cata, cata, cata };
+                ((dynamic)ListControl(phone)).BackActionItems = stack;
+                phone.Bar("返回");
+                phone.Wait();
+                Shown(phone, "体育赛事预告");
+                phone.Tap("体育赛事预告");
+                phone.Wait();
+                Assert.Contains("TextBlock: 湖光", Shown(phone, "湖光"));
+                Assert.Equal(new long[] { 201, 201, 204 }, stack.Select(a => a.ActionID));
+            }
         }
 
         [Fact]
@@ -318,6 +361,18 @@ namespace CalraRel.Tests
             phone.Wait();
             Shown(phone, "page: /show/ShowContent.xaml");
             Assert.StartsWith("/show/ShowContent.xaml?pageFrom=/ZendenexSetting.xaml", phone.Frame.CurrentSource.OriginalString);
+
+            // In a style-5 list, a row's 取消订阅 beside its default action keeps its strip; 402 reloads the
+            // list without the channel.
+            phone = OpenList(400, 5);
+            Shown(phone, "取消订阅");
+            ListBox rows = (ListBox)ListControl(phone).FindName("itemList");
+            Assert.NotEqual(0, ((StackPanel)((StackPanel)((ListBoxItem)rows.Items[0]).Content).Children[1]).Height);
+            phone.Tap("取消订阅");
+            phone.Wait();
+            screen = Shown(phone, "图片");
+            Assert.Contains("已取消订阅", screen);
+            Assert.DoesNotContain("TextBlock: 新闻", screen);
         }
     }
 }

@@ -387,6 +387,9 @@ namespace CalraRel.Controls
 
                     #region 加载列表标题
 
+                    // Each response brings its own header, so the previous one is removed first.
+                    panelTitle.Children.Clear();
+
                     TextBlock txtTitle = new TextBlock();
 
                     if (!string.IsNullOrEmpty(listInfo.Title))
@@ -635,6 +638,11 @@ namespace CalraRel.Controls
                                 {
                                     ++i;
 
+                                    // The row's first default action, or null when it has none; each
+                                    // row stores exactly one entry so _actionItems stays aligned with
+                                    // the rows.
+                                    ActionItem defaultAction = null;
+
                                     #region 列表外框
 
                                     ListBoxItem listitem = new ListBoxItem();
@@ -745,7 +753,10 @@ namespace CalraRel.Controls
                                             // stored so that tapping the row itself runs it.
                                             if (action.DefaultAction)
                                             {
-                                                _actionItems.Add(action);
+                                                if (null == defaultAction)
+                                                {
+                                                    defaultAction = action;
+                                                }
 
                                                 // A row whose only action is the default has no
                                                 // visible buttons, so the strip is given no height.
@@ -800,6 +811,8 @@ namespace CalraRel.Controls
                                     #endregion
 
                                     listitem.Content = mainPanel;
+
+                                    _actionItems.Add(defaultAction);
 
                                     // The tag "C" makes a tap run the stored default action rather
                                     // than open a sub-category.
@@ -957,9 +970,9 @@ namespace CalraRel.Controls
 
                         #region 加载"加载"按钮
 
-                        // The "more" row appears only for multi-page results while currentPage has
-                        // not passed TotalPages.
-                        if (null != listInfo.pageInfo && listInfo.pageInfo.TotalPages > 1 && currentPage <= listInfo.pageInfo.TotalPages)
+                        // The "more" row appears only for multi-page results while currentPage, the
+                        // page just bound, is below TotalPages.
+                        if (null != listInfo.pageInfo && listInfo.pageInfo.TotalPages > 1 && currentPage < listInfo.pageInfo.TotalPages)
                         {
                             ListBoxItem listItem = new ListBoxItem();
 
@@ -1052,8 +1065,8 @@ namespace CalraRel.Controls
                     _loading.Visibility = Visibility.Collapsed;
 
 
-                    // The bar is shown, and the back, refresh and loading flags are reset, only
-                    // once at least one button exists; otherwise the bar is hidden.
+                    // The bar is shown, and the back, refresh, loading and clear flags are reset,
+                    // only once at least one button exists; otherwise the bar is hidden.
                     if (null != _appBar && null != _appBar.Buttons && _appBar.Buttons.Count > 0)
                     {
                         _appBar.IsVisible = true;
@@ -1062,12 +1075,11 @@ namespace CalraRel.Controls
 
                         isLoading = false;
 
-                        // With fewer than two entries there is nothing left to go back to, so back
-                        // mode ends.
-                        if (backActionItems.Count < 2)
-                        {
-                            isBack = false;
-                        }
+                        _clear = false;
+
+                        // A bound response ends back mode, so the next forward load is stacked
+                        // again.
+                        isBack = false;
 
                         #region 写导航控件数组到应用程序缓存区
                         // Navigation is saved under the tab name so each tab restores its own bar
@@ -1107,6 +1119,8 @@ namespace CalraRel.Controls
                     {
                         message = Message.ReturnErrorInfo(-3);
 
+                        currentPage = 1;
+
                         _clear = true;
 
                         ControlShowChange(message);
@@ -1129,6 +1143,8 @@ namespace CalraRel.Controls
                 {
 
                     message = Message.ReturnErrorInfo(-4);
+
+                    currentPage = 1;
 
                     _clear = true;
 
@@ -1249,6 +1265,9 @@ namespace CalraRel.Controls
                     {
                         moreButton.Content = Message.ReturnErrorInfo(-3);
                     }
+
+                    // The loading flag keeps the page load off the back stack.
+                    isLoading = true;
 
                     ++currentPage;
 
@@ -1425,6 +1444,8 @@ namespace CalraRel.Controls
                                 if (_actionResult.ActionID == 402)
                                 {
 
+                                    currentPage = 1;
+
                                     _clear = true;
 
                                     _appBar.IsVisible = false;
@@ -1472,6 +1493,8 @@ namespace CalraRel.Controls
 
                             _appBar.IsVisible = false;
 
+                            currentPage = 1;
+
                             _clear = true;
 
                             LoadListData(_actionItem);
@@ -1496,6 +1519,8 @@ namespace CalraRel.Controls
 
                         _appBar.IsVisible = false;
 
+                        currentPage = 1;
+
                         _clear = true;
 
                         LoadListData(_actionItem);
@@ -1519,6 +1544,8 @@ namespace CalraRel.Controls
                     ControlShowChange(message);
 
                     _appBar.IsVisible = false;
+
+                    currentPage = 1;
 
                     _clear = true;
 

@@ -258,6 +258,8 @@ namespace CalraRel.Controls
                     }
                     //标题
 
+                    // Each response brings its own title and description, so the old ones go first.
+                    this.panelTitle.Children.Clear();
                     TextBlock title = new TextBlock();
                     if (!string.IsNullOrEmpty(listInfo.Title))
                     {
@@ -401,6 +403,10 @@ namespace CalraRel.Controls
                                     // j counts only non-null rows, so every second shown row gets
                                     // a gray background.
                                     j++;
+                                    // The row's first default action, or null when it has none. Each
+                                    // row stores exactly one entry, so _actionItems stays aligned with
+                                    // the rows.
+                                    ZENDENEX.MODEL.Basic.ActionItem defaultAction = null;
                                     ListBoxItem boxItem = new ListBoxItem();
                                     StackPanel panel = new StackPanel();
                                     if (j % 2 == 0)
@@ -475,13 +481,20 @@ namespace CalraRel.Controls
                                         panelTopButton.Height = PageLayout.GetButtonBlockHeight(c.actionItems.Count, controlHeight, this.itemList.Width);
                                         foreach (ZENDENEX.MODEL.Basic.ActionItem actionItem in c.actionItems)
                                         {
-                                            // A default action adds no button and collapses the
-                                            // button strip. It is stored in _actionItems so that
-                                            // tapping the row runs it.
+                                            // A default action adds no button. The first one is
+                                            // stored in _actionItems so that tapping the row runs
+                                            // it, and a row with no other action collapses its
+                                            // button strip.
                                             if (actionItem.DefaultAction)    //去除默认按钮
                                             {
-                                                _actionItems.Add(actionItem);
-                                                panelTopButton.Height = 0;
+                                                if (defaultAction == null)
+                                                {
+                                                    defaultAction = actionItem;
+                                                }
+                                                if (c.actionItems.Count == 1)
+                                                {
+                                                    panelTopButton.Height = 0;
+                                                }
                                             }
                                             else
                                             {
@@ -503,6 +516,7 @@ namespace CalraRel.Controls
                                     }
 
                                     boxItem.Content = panel;
+                                    _actionItems.Add(defaultAction);
                                     // The row tag selects the tap handling: "C" runs an action,
                                     // "L" opens a sub-list, "loading" fetches the next page.
                                     boxItem.Tag = "C";
@@ -582,8 +596,8 @@ namespace CalraRel.Controls
                         }
 
                         // A "more" row is added only while more than one page exists and the
-                        // current page is within the total.
-                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage <= listInfo.pageInfo.TotalPages)
+                        // current page, the one just bound, is below the total.
+                        if (listInfo.pageInfo != null && listInfo.pageInfo.TotalPages > 1 && currentPage < listInfo.pageInfo.TotalPages)
                         {
                             ListBoxItem boxItem = new ListBoxItem();
                             StackPanel boxPanel = new StackPanel();
@@ -644,9 +658,10 @@ namespace CalraRel.Controls
                         _appBar.IsVisible = true;
                         isRefresh = false;
                         isLoading = false;
-                        // isBack stays set while at least two history entries remain.
-                        if(backActionItems.Count < 2)
-                            isBack = false;
+                        _Clear = false;
+                        // A bound response ends back mode, so the next forward load is recorded
+                        // again.
+                        isBack = false;
                         // Navigation state is saved per pivot name under the keys "nav" and
                         // "back". Back is saved only when there is somewhere to go back to.
                         if (!string.IsNullOrEmpty(_pivoteName))
@@ -673,6 +688,7 @@ namespace CalraRel.Controls
                     if (reLoadFile == MessageBoxResult.OK)
                     {
                         message = UIControl.Message.ReturnErrorInfo(-3);
+                        currentPage = 1;
                         _Clear = true;
                         ControlShowChange(message);
                         this.LoadListData(_actionItem);
@@ -693,6 +709,7 @@ namespace CalraRel.Controls
                 {
                     message = UIControl.Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
+                    currentPage = 1;
                     _Clear = true;
                     this.LoadListData(_actionItem);
                 }
@@ -785,9 +802,14 @@ namespace CalraRel.Controls
             {
                 if (((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).Tag.ToString().ToLower() == "loading")
                 {
-                    Button btnMore = ((Button)((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).FindName("more"));
-                    btnMore.Content = UIControl.Message.ReturnErrorInfo(-3);
-                    // Tapping the "more" row itself also pages forward, just like its button.
+                    Button btnMore = ((ListBoxItem)this.itemList.Items[this.itemList.SelectedIndex]).FindName("more") as Button;
+                    if (btnMore != null)
+                    {
+                        btnMore.Content = UIControl.Message.ReturnErrorInfo(-3);
+                    }
+                    // Tapping the "more" row itself also pages forward, just like its button, and
+                    // isLoading likewise keeps the page load from adding a history entry.
+                    isLoading = true;
                     currentPage++;
                     this.LoadListData(_actionItem);
                 }
@@ -920,8 +942,9 @@ namespace CalraRel.Controls
                                 MessageBox.Show(actionResultInfo.statusInfo.ReturnCode, applicationName, MessageBoxButton.OK);
                                 // Only this action ID reloads the current list after a plain
                                 // success message.
-                                if (_actionItem.ActionID == 402)
+                                if (_actionResult.ActionID == 402)
                                 {
+                                    currentPage = 1;
                                     _Clear = true;
                                     _appBar.IsVisible = false;
                                     this.LoadListData(_actionItem);
@@ -957,6 +980,7 @@ namespace CalraRel.Controls
                         {
                             message = UIControl.Message.ReturnErrorInfo(-4);
                             ControlShowChange(message);
+                            currentPage = 1;
                             _Clear = true;
                             _appBar.IsVisible = false;
                             this.LoadListData(_actionItem);
@@ -976,6 +1000,7 @@ namespace CalraRel.Controls
                     {
                         message = UIControl.Message.ReturnErrorInfo(-4);
                         ControlShowChange(message);
+                        currentPage = 1;
                         _Clear = true;
                         _appBar.IsVisible = false;
                         this.LoadListData(_actionItem);
@@ -995,6 +1020,7 @@ namespace CalraRel.Controls
                 {
                     message = UIControl.Message.ReturnErrorInfo(-4);
                     ControlShowChange(message);
+                    currentPage = 1;
                     _Clear = true;
                     _appBar.IsVisible = false;
                     this.LoadListData(_actionItem);
