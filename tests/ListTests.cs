@@ -134,7 +134,7 @@ namespace CalraRel.Tests
                 Assert.Contains("TextBlock: 国际航线增加", Shown(phone, "国际航线增加"));
 
                 // With three entries stacked, back goes to 国际; its row 体育赛事预告 (after a row without
-                // a default action) opens list 204 in place, which is stacked in turn.
+                // a default action) opens 国内 in place, which is stacked in turn.
                 phone.Tap("国际");
                 phone.Wait();
                 Shown(phone, "返回");
@@ -146,8 +146,8 @@ namespace CalraRel.Tests
                 Shown(phone, "体育赛事预告");
                 phone.Tap("体育赛事预告");
                 phone.Wait();
-                Assert.Contains("TextBlock: 湖光", Shown(phone, "湖光"));
-                Assert.Equal(new long[] { 201, 201, 204 }, stack.Select(a => a.ActionID));
+                Assert.Contains("TextBlock: 城市公园开放", Shown(phone, "城市公园开放"));
+                Assert.Equal(new[] { "&Cata=2", "&Cata=2", "&Cata=1" }, stack.Select(a => a.ActionParam));
             }
         }
 
@@ -173,12 +173,6 @@ namespace CalraRel.Tests
                 phone.Wait();
                 Assert.Contains(list.Item5, Shown(phone, list.Item5));
             }
-        }
-
-        /// <summary>The list control that the current page's ListGrid holds.</summary>
-        private static UserControl ListControl(Phone phone)
-        {
-            return (UserControl)((ListGrid)((Grid)phone.Page.FindName("Main")).Children.Single()).Children.Single();
         }
 
         [Fact]

@@ -276,7 +276,7 @@ namespace CalraRel.Controls
 
                             // backBarIconButton_Click steps back by reading the second-to-last
                             // entry, so the entry pushed here is the one the next "返回" returns to.
-                            backActionItems.Add(actionItem);
+                            backActionItems.Add(backItem);
                         }
                     }
                     else
@@ -553,7 +553,8 @@ namespace CalraRel.Controls
                     if ((null != listInfo.actionItems && listInfo.actionItems.Count > 0 )|| listInfo.HasBack)//如果页顶有ActionItem，加载所有的ActionItem
                     {
                         #region 加载"返回"按钮
-                        if (listInfo.HasBack)
+                        // Back is offered only while the history holds a list before this one.
+                        if (listInfo.HasBack && backActionItems.Count > 1)
                         {
                             #region "返回"按钮
                             ApplicationBarIconButton actionBtn = new ApplicationBarIconButton();

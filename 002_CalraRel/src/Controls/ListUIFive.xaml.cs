@@ -200,9 +200,9 @@ namespace CalraRel.Controls
                             {
                                 backActionItems = new Collection<ZENDENEX.MODEL.Basic.ActionItem>();
                             }
-                            // The history stack always grows by the caller's actionItem. The back
-                            // handler reads the second-to-last entry of this collection.
-                            backActionItems.Add(actionItem);
+                            // The history stack grows by the prepared copy of the caller's actionItem.
+                            // The back handler reads the second-to-last entry of this collection.
+                            backActionItems.Add(_backActionItem);
                         }
 
                     }
@@ -345,7 +345,8 @@ namespace CalraRel.Controls
                     i++;
                     if ((listInfo.actionItems != null && listInfo.actionItems.Count > 0) || listInfo.HasBack)
                     {
-                        if (listInfo.HasBack)
+                        // Back is offered only while the history holds a list before this one.
+                        if (listInfo.HasBack && backActionItems.Count > 1)
                         {
                             ApplicationBarIconButton backIconButton = new ApplicationBarIconButton();
                             backIconButton.Text = "返回";

@@ -542,12 +542,12 @@ namespace CalraRel.Controls
                                             {
                                                 // DefaultAction items get no button; the row's first
                                                 // one is stored in _actionItems below so that tapping
-                                                // the row runs it, and the button strip collapses to
-                                                // zero height.
-                                                // Once any default action is seen, the strip height
-                                                // is set to 0 even if other buttons were already
-                                                // added to it.
-                                                actionStackPanel.Height = 0;
+                                                // the row runs it, and a row with no other action
+                                                // collapses its button strip to zero height.
+                                                if (cItem.actionItems.Count == 1)
+                                                {
+                                                    actionStackPanel.Height = 0;
+                                                }
                                             }
                                             else
                                             {
