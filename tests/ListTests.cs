@@ -262,10 +262,10 @@ namespace CalraRel.Tests
         }
 
         [Fact]
-        public void AStyleOneOrTwoListAppendsPagesAfterARefreshAndKeepsItsHistory()
+        public void AStyleOneTwoOrThreeListAppendsPagesAfterARefreshAndKeepsItsHistory()
         {
             Phone phone = ChannelTests.SignedIn("/MainPage.xaml");
-            foreach (int uiControl in new[] { 1, 2 })
+            foreach (int uiControl in new[] { 1, 2, 3 })
             {
                 OpenList(phone, 204, uiControl);
                 Shown(phone, "更多>>");
