@@ -193,9 +193,8 @@ namespace ZENDENEX.API.objects
         {
             // u is URL-encoded and imageType goes in unencoded; refresh, limitWidth and showOrg are
             // written as plain integers.
-            string url = isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(u) + "&refresh=" + refresh + "&LimitWidth=" + limitWidth + "&ImageType=" + imageType +
+            return isolatedStorage.ReadIsolatedStorageSetting(storageKey.APIHeadKey) + @"/utility/ImageShow.ashx?u=" + HttpUtility.UrlEncode(u) + "&refresh=" + refresh + "&LimitWidth=" + limitWidth + "&ImageType=" + imageType +
                 "&showOrg=" + showOrg + "&EncryptUserInfo=" + isolatedStorage.ReadIsolatedStorageSetting(storageKey.EncryptUserInfoKey) + isolatedStorage.ReadIsolatedStorageSetting(storageKey.URLParamsKey) + "&time=" + DateTime.Now.Millisecond;
-            return url;
         }
 
         /// <summary>
