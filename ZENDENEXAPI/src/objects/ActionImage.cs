@@ -331,8 +331,7 @@ namespace ZENDENEX.API.objects
         /// </summary>
         public static int GetImageWidth(int UIControl) 
         {
-            int displayInfo = UIControl;
-            switch (displayInfo)
+            switch (UIControl)
             {
                 // Code 0 and any unlisted code, including negatives, both give 48, so an unknown
                 // code cannot be told apart from code 0 by the result.
