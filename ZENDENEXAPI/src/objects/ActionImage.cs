@@ -59,8 +59,8 @@ namespace ZENDENEX.API.objects
             }
             // "放大" is grouped with "添加" and shares the add icon. "缩小" is tested much later, so a
             // label containing both zoom words ends on the small icon.
-            System.Text.RegularExpressions.Regex ActionNext = new System.Text.RegularExpressions.Regex("添加|放大", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
-            if (ActionNext.IsMatch(actionName))
+            System.Text.RegularExpressions.Regex ActionAdd = new System.Text.RegularExpressions.Regex("添加|放大", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
+            if (ActionAdd.IsMatch(actionName))
             {
                 attachment = "添加";
             }
@@ -124,8 +124,8 @@ namespace ZENDENEX.API.objects
                 attachment = "短信";
             }
             // "下一" and "向前" both map to the next-page icon.
-            System.Text.RegularExpressions.Regex ActionGotoLastPage = new System.Text.RegularExpressions.Regex("下一|向前", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
-            if (ActionGotoLastPage.IsMatch(actionName))
+            System.Text.RegularExpressions.Regex ActionGotoNextPage = new System.Text.RegularExpressions.Regex("下一|向前", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
+            if (ActionGotoNextPage.IsMatch(actionName))
             {
                 attachment = "下一页";
             }
