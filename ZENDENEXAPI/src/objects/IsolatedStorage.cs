@@ -248,7 +248,7 @@ namespace ZENDENEX.API.objects
         {
             try
             {
-                string dddfile = string.Empty;
+                string filePath = string.Empty;
                 using (IsolatedStorageFile storageFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     string folder = storageKey.MainFileKey;
@@ -263,7 +263,7 @@ namespace ZENDENEX.API.objects
                     }
 
                     // zimgName is used as given, not hashed, unlike the chapter files.
-                    dddfile = folder + "/" + zimgName;
+                    filePath = folder + "/" + zimgName;
                     WebClient wc = new WebClient();
                     if (channelIMG)
                     {
@@ -273,7 +273,7 @@ namespace ZENDENEX.API.objects
                     {
                         wc.OpenReadCompleted += new OpenReadCompletedEventHandler(wcContent_OpenReadCompleted);
                     }
-                    wc.OpenReadAsync(new Uri(zimgURL, UriKind.RelativeOrAbsolute), dddfile);
+                    wc.OpenReadAsync(new Uri(zimgURL, UriKind.RelativeOrAbsolute), filePath);
                 }
             }
             catch (WebException)
@@ -306,10 +306,10 @@ namespace ZENDENEX.API.objects
                         folder = storageKey.ContentFileKey;
                     }
 
-                    string dddfile = folder + "/" + zimgName;
-                    if (myIsolatedStorage.FileExists(dddfile))
+                    string filePath = folder + "/" + zimgName;
+                    if (myIsolatedStorage.FileExists(filePath))
                     {
-                        using (IsolatedStorageFileStream fileStream = myIsolatedStorage.OpenFile(dddfile, FileMode.Open, FileAccess.Read))
+                        using (IsolatedStorageFileStream fileStream = myIsolatedStorage.OpenFile(filePath, FileMode.Open, FileAccess.Read))
                         {
                             try
                             {
