@@ -362,9 +362,9 @@ namespace ZENDENEX.API.objects
                         {
                             // Needs a seekable stream with a known Length. A single Read can also
                             // return fewer bytes than requested.
-                            byte[] strArray = new byte[stream.Length];
-                            stream.Read(strArray, 0, strArray.Length);
-                            output.Write(strArray, 0, strArray.Length);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Read(bytes, 0, bytes.Length);
+                            output.Write(bytes, 0, bytes.Length);
                         }
                     }
                 }
