@@ -152,9 +152,9 @@ namespace ZENDENEX.API.objects
             {
                 try
                 {
-                    // CType selects the one child element that is read. A missing CType becomes 0,
-                    // and so does any value other than 1, 2, 3 or 10; no case matches, and the
-                    // object comes back with every item field left unset.
+                    // CType selects the one child element that is read. A missing or unreadable
+                    // CType becomes 0; for 0 or any value other than 1, 2, 3 or 10 no case matches,
+                    // and the object comes back with every item field left unset.
                     cObject.CType = element.Element("CType") == null ? 0 : element.Element("CType").Value.ParseInt();
                     switch (cObject.CType)
                     {
