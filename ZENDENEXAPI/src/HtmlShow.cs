@@ -58,7 +58,7 @@ namespace ZENDENEX.API
                         switch (item.Type)
                         {
                             case -1:
-                                tmp.Append("<a href=\"about:nav:" + HtmlAttribute(System.Convert.ToString(item.NAVID)) + "\">" + item.Txt.Unicode2HTML().Replace("&#10;", "<br />") + "</a>\t");
+                                tmp.Append("<a href=\"about:nav:" + HtmlAttribute(item.NAVID) + "\">" + item.Txt.Unicode2HTML().Replace("&#10;", "<br />") + "</a>\t");
                                 break;
                             case -2:
                                 tmp.Append("<hr/>");
