@@ -825,14 +825,14 @@ namespace CalraRel.Controls
                 {
                     // Type 1 reloads this control from page one, type 4 asks the service for an
                     // action result, and every other type is handed to page navigation.
-                    case 1: this.currentPage = 1;//第一页
+                    case (int)Enums.ActionType.loadMore: this.currentPage = 1;//第一页
                         this._Clear = true;
                         this._appBar.IsVisible = false;
                         this.message = Message.ReturnErrorInfo(-3);
                         this.ControlShowChange(this.message);
                         this.LoadListData(action);
                         break;
-                    case 4:
+                    case (int)Enums.ActionType.confirm:
                         //调用接口返回ActionResult                    
                         if (NetConnection.HaveConnection())
                         {
