@@ -1045,7 +1045,7 @@ namespace CalraRel.Controls
   
                 switch (action.ActionType)
                 {
-                     case 1:
+                     case (int)Enums.ActionType.loadMore:
                      {
                         #region 列表操作
                         // Action type 1 reloads this control with a new list: page 1, old rows
@@ -1062,7 +1062,7 @@ namespace CalraRel.Controls
                     // Action type 4 runs a server-side action; the reply comes to
                     // ActionResult(string), and _actionResult keeps the request so it can be
                     // retried or checked there.
-                    case 4:
+                    case (int)Enums.ActionType.confirm:
                     {
                         #region 返回操作结果
                         if (NetConnection.HaveConnection())
