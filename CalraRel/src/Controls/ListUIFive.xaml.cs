@@ -884,7 +884,7 @@ namespace CalraRel.Controls
             {
                 switch (action.ActionType)
                 {
-                    case 1:             //浏览列表
+                    case (int)Enums.ActionType.loadMore:             //浏览列表
                         currentPage = 1;
                         _Clear = true;
                         _appBar.IsVisible = false;
@@ -892,7 +892,7 @@ namespace CalraRel.Controls
                         ControlShowChange(message);
                         this.LoadListData(action);
                         break;
-                    case 4:             //执行任务，传回信息
+                    case (int)Enums.ActionType.confirm:             //执行任务，传回信息
                         if (NetConnection.HaveConnection())
                         {
                             // The action is kept so that a failed server result can be retried
