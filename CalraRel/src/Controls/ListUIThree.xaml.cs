@@ -73,8 +73,8 @@ namespace CalraRel.Controls
         ActionResultInfo actionResultInfo = new ActionResultInfo();//接口返回值实体
         ActionItem _actionResult;//最后点击事件状态
         /// <summary>
-        /// Overwritten on every bind through GetMarginBottom. This starting value is used only if
-        /// the first bind has no items.
+        /// Set through GetMarginBottom by every bind that lays out items, before it is read there,
+        /// so this starting value is never used.
         /// </summary>
         double marginBottom = 300;//控制标签间距
         #endregion
@@ -815,7 +815,7 @@ namespace CalraRel.Controls
         /// <summary>
         /// 页面跳转
         /// </summary>
-        /// <param name="actionResult"></param>
+        /// <param name="action"></param>
         private void ActionResult(ActionItem action)
         {
             this.mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
