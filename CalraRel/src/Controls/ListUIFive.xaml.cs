@@ -299,8 +299,8 @@ namespace CalraRel.Controls
                     if (panelTitle.Height > 0)
                         this.panelTitle.Visibility = System.Windows.Visibility.Visible;
                     //动态计算Margin
-                    double buttonMarginLeft = 0;
-                    double buttonMarginTop = 5;
+                    double buttonWidth = 0;
+                    double buttonLeft = 5;
                     int moduleCount = 0;
                     // Screens wider than 480 lay out 5 buttons per row, others 3.
                     // PageLayout.ReturnButtonWidth turns that count into a button width.
@@ -308,7 +308,7 @@ namespace CalraRel.Controls
                         moduleCount = 5;
                     else
                         moduleCount = 3;
-                    buttonMarginLeft = PageLayout.ReturnButtonWidth(this.Width, moduleCount);
+                    buttonWidth = PageLayout.ReturnButtonWidth(this.Width, moduleCount);
                     //加入刷新按钮
                     ZENDENEX.MODEL.Basic.ActionItem refreshAction = new ZENDENEX.MODEL.Basic.ActionItem();
                     refreshAction.ActionName = "刷新";
@@ -475,7 +475,7 @@ namespace CalraRel.Controls
                                     {
                                         // The running left offset restarts at 5 for each row's
                                         // buttons.
-                                        buttonMarginTop = 5;
+                                        buttonLeft = 5;
                                         StackPanel panelTopButton = new StackPanel();
                                         panelTopButton.Margin = new Thickness(0, marginTop, 0, 0);
                                         panelTopButton.Orientation = Orientation.Horizontal;
@@ -504,13 +504,13 @@ namespace CalraRel.Controls
                                                 btnACtion.Style = submitButtonMouseEnterStyle;
                                                 btnACtion.Tag = actionItem;
                                                 btnACtion.Content = actionItem.ActionName;
-                                                btnACtion.Width = buttonMarginLeft;
+                                                btnACtion.Width = buttonWidth;
                                                 panelTopButton.Children.Add(btnACtion);
                                                 // The offset grows by one button width before it is
                                                 // applied. With width 100, the first button's left
                                                 // margin is 105 and the second's is 205.
-                                                buttonMarginTop += buttonMarginLeft;
-                                                btnACtion.Margin = new Thickness(buttonMarginTop, 0, 0, 0);
+                                                buttonLeft += buttonWidth;
+                                                btnACtion.Margin = new Thickness(buttonLeft, 0, 0, 0);
                                             }
                                         }
                                         panel.Children.Add(panelTopButton);
@@ -559,7 +559,7 @@ namespace CalraRel.Controls
 
                                     if (l.actionItems != null && l.actionItems.Count > 0)
                                     {
-                                        buttonMarginTop = 5;
+                                        buttonLeft = 5;
                                         StackPanel panelTopButton = new StackPanel();
                                         panelTopButton.Width = panel.Width;
                                         panelTopButton.Orientation = Orientation.Horizontal;
@@ -571,10 +571,10 @@ namespace CalraRel.Controls
                                             btnACtion.Style = submitButtonMouseEnterStyle;
                                             btnACtion.Tag = actionItem;
                                             btnACtion.Content = actionItem.ActionName;
-                                            btnACtion.Width = buttonMarginLeft;
+                                            btnACtion.Width = buttonWidth;
                                             panelTopButton.Children.Add(btnACtion);
-                                            buttonMarginTop += buttonMarginLeft;
-                                            btnACtion.Margin = new Thickness(buttonMarginTop, 0, 0, 0);
+                                            buttonLeft += buttonWidth;
+                                            btnACtion.Margin = new Thickness(buttonLeft, 0, 0, 0);
                                         }
                                         panel.Children.Add(panelTopButton);
                                     }
