@@ -848,10 +848,10 @@ namespace CalraRel.Controls
         private void btnAction_Click(object sender, RoutedEventArgs e)
         {
             Button btnClick = (Button)sender;
-            ZENDENEX.MODEL.Basic.ActionItem _actionItem = new ZENDENEX.MODEL.Basic.ActionItem();
+            ZENDENEX.MODEL.Basic.ActionItem actionItem = new ZENDENEX.MODEL.Basic.ActionItem();
             if (btnClick.Tag != null)
             {
-                _actionItem = btnClick.Tag as ZENDENEX.MODEL.Basic.ActionItem;
+                actionItem = btnClick.Tag as ZENDENEX.MODEL.Basic.ActionItem;
             }
             if (string.Equals(btnClick.Name.ToLower(), "more"))
             {
@@ -860,13 +860,13 @@ namespace CalraRel.Controls
                 Button _btnMore = sender as Button;
                 _btnMore.Content = UIControl.Message.ReturnErrorInfo(-3);
                 currentPage++;
-                this.LoadListData(_actionItem);
+                this.LoadListData(actionItem);
             }
             else
             {
-                if (_actionItem != null)
+                if (actionItem != null)
                 {
-                    ActionResult(_actionItem);
+                    ActionResult(actionItem);
                 }
             }
         }
