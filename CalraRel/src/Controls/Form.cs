@@ -735,7 +735,7 @@ namespace CalraRel.Controls
             {
                 if (item is ProgressBar)
                 {
-                    ((ProgressBar)(item as ProgressBar)).Visibility = Visibility.Visible;
+                    (item as ProgressBar).Visibility = Visibility.Visible;
                 }
                 else if (item is System.Windows.Controls.TextBox)
                 {
@@ -1235,7 +1235,7 @@ namespace CalraRel.Controls
                 }
                 else if (item is ProgressBar)
                 {
-                    ((ProgressBar)(item as ProgressBar)).Visibility = Visibility.Collapsed;
+                    (item as ProgressBar).Visibility = Visibility.Collapsed;
                 }
                 else if (item is PasswordBox)
                 {
