@@ -772,13 +772,12 @@ namespace CalraRel.Controls
                 submittedAction = submitAction;
                 submitActionParam = submitAction.ActionParam;
             }
-            string _actionParam = submitActionParam;
 
             if (submitAction != null)
             {
                 // The entered pairs are prepended, so a base ActionParam "id=5" with one field
                 // gives "&name=Ann" followed by "id=5", each time it is submitted.
-                submitAction.ActionParam = actionParam + _actionParam;
+                submitAction.ActionParam = actionParam + submitActionParam;
                 ActionResult(submitAction);
             }
 
