@@ -1047,15 +1047,15 @@ namespace CalraRel.Controls
         /// <summary>
         /// 设置指定PhoneApplicationBar按钮是否可用
         /// </summary>
-        private void UpdateApplicationBarIconButtonState(string hideBarButtonText, bool hideBarButtonState)
+        private void UpdateApplicationBarIconButtonState(string buttonText, bool isEnabled)
         {
             if (_appBar != null && _appBar.Buttons != null && _appBar.Buttons.Count > 0)
             {
                 foreach (ApplicationBarIconButton button in _appBar.Buttons)
                 {
-                    if (string.Equals(button.Text, hideBarButtonText))
+                    if (string.Equals(button.Text, buttonText))
                     {
-                        button.IsEnabled = hideBarButtonState;
+                        button.IsEnabled = isEnabled;
                         break;
                     }
                 }
