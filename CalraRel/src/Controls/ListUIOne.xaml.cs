@@ -781,7 +781,7 @@ namespace CalraRel.Controls
                 mainFrame = Application.Current.RootVisual as PhoneApplicationFrame;
                 switch (action.ActionType)
                 {
-                    case 1:
+                    case (int)Enums.ActionType.loadMore:
                         {
                             // A new list always starts at page 1 and clears the canvas before
                             // loading.
@@ -793,7 +793,7 @@ namespace CalraRel.Controls
                             LoadListData(action);
                         }
                         break;
-                    case 4:
+                    case (int)Enums.ActionType.confirm:
                         {
                             #region 返回结果
                             if (NetConnection.HaveConnection())

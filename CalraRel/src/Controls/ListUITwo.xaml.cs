@@ -898,7 +898,7 @@ namespace CalraRel.Controls
             {
                 switch (action.ActionType)
                 {
-                    case 1:
+                    case (int)Enums.ActionType.loadMore:
                         this._appBar.IsVisible = false;
                         this.currentPage = 1;
                         _clear = true;
@@ -906,7 +906,7 @@ namespace CalraRel.Controls
                         ControlShowChange(message);
                         LoadListData(action);
                         break;
-                    case 4:
+                    case (int)Enums.ActionType.confirm:
                         if (NetConnection.HaveConnection())
                         {
                             _actionResult = action;
