@@ -297,37 +297,37 @@ namespace CalraRel.Controls
                     }
                     #endregion
                     #region 绑定列表数据
-                    int titlePage = 0;
+                    int buttonsPerRow = 0;
                     // Picks a button count per row from the width: 5 above 480, otherwise 3. The
                     // call's return value is not used here.
                     if (Width > 480)
                     {
-                        titlePage = 5;
+                        buttonsPerRow = 5;
                     }
                     else
                     {
-                        titlePage = 3;
+                        buttonsPerRow = 3;
                     }
-                    PageLayout.ReturnButtonWidth(Width, titlePage);
+                    PageLayout.ReturnButtonWidth(Width, buttonsPerRow);
                     #region 刷新按钮
-                    ActionItem actionItemDefault = new ActionItem();
-                    actionItemDefault.ActionName = "刷新";
-                    actionItemDefault.ZID = _actionItem.ZID;
-                    actionItemDefault.ActionID = _actionItem.ActionID;
-                    actionItemDefault.ActionParam = _actionItem.ActionParam;
-                    actionItemDefault.ActionType = _actionItem.ActionType;
-                    actionItemDefault.APIURL = _actionItem.APIURL;
-                    actionItemDefault.CacheTime = _actionItem.CacheTime;
-                    actionItemDefault.ConfirmTitle = _actionItem.ConfirmTitle;
-                    actionItemDefault.DefaultAction = _actionItem.DefaultAction;
-                    actionItemDefault.Description = _actionItem.Description;
-                    actionItemDefault.IMG = _actionItem.IMG;
-                    actionItemDefault.SourceID = _actionItem.SourceID;
-                    actionItemDefault.UIBack = _actionItem.UIBack;
-                    actionItemDefault.UIControl = _actionItem.UIControl;
-                    actionItemDefault.UIWindow = _actionItem.UIWindow;
+                    ActionItem refreshActionItem = new ActionItem();
+                    refreshActionItem.ActionName = "刷新";
+                    refreshActionItem.ZID = _actionItem.ZID;
+                    refreshActionItem.ActionID = _actionItem.ActionID;
+                    refreshActionItem.ActionParam = _actionItem.ActionParam;
+                    refreshActionItem.ActionType = _actionItem.ActionType;
+                    refreshActionItem.APIURL = _actionItem.APIURL;
+                    refreshActionItem.CacheTime = _actionItem.CacheTime;
+                    refreshActionItem.ConfirmTitle = _actionItem.ConfirmTitle;
+                    refreshActionItem.DefaultAction = _actionItem.DefaultAction;
+                    refreshActionItem.Description = _actionItem.Description;
+                    refreshActionItem.IMG = _actionItem.IMG;
+                    refreshActionItem.SourceID = _actionItem.SourceID;
+                    refreshActionItem.UIBack = _actionItem.UIBack;
+                    refreshActionItem.UIControl = _actionItem.UIControl;
+                    refreshActionItem.UIWindow = _actionItem.UIWindow;
                     ApplicationBarIconButton barIconButton = new ApplicationBarIconButton();
-                    barIconButton.Text = actionItemDefault.ActionName;
+                    barIconButton.Text = refreshActionItem.ActionName;
                     barIconButton.IconUri = new Uri(ActionImage.GetActionImage(barIconButton.Text), UriKind.Relative);
                     barIconButton.Click += new EventHandler(backBarIconButton_Click);
                     // _appBar is used here without a null check, so _AppBar must be assigned
@@ -343,7 +343,7 @@ namespace CalraRel.Controls
                     {
                         navActionItems.Clear();
                     }
-                    navActionItems.Add(actionItemDefault);              
+                    navActionItems.Add(refreshActionItem);              
                     barButtonCount = barButtonCount + 1;
                     #endregion
                     if (listInfo.actionItems != null && listInfo.actionItems.Count > 0 || listInfo.HasBack)
