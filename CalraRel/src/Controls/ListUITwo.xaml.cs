@@ -121,7 +121,7 @@ namespace CalraRel.Controls
         /// <summary>
         /// 设置内容区域右边的边距
         /// </summary>
-        private double marginBottom = 20;
+        private double marginRight = 20;
 
         private ActionResultInfo actionResultInfo = new ActionResultInfo();
         #endregion
@@ -657,7 +657,7 @@ namespace CalraRel.Controls
                         scrollContentList.Height = this.Height - panelTitle.Height;
                         // The canvas width sets the scroll extent. With w = 1610 the canvas is
                         // 1630, which leaves 20 of space after the last tile.
-                        canvasContentList.Width = w + marginBottom;
+                        canvasContentList.Width = w + marginRight;
                         canvasContentList.Height = this.Height;
                     }
                     else
@@ -814,8 +814,8 @@ namespace CalraRel.Controls
         }
         public void barMenuItem_Click(object sender, EventArgs e)
         {
-            ApplicationBarMenuItem ambTemp = sender as ApplicationBarMenuItem;
-            NavActionItem(ambTemp.Text);
+            ApplicationBarMenuItem menuItem = sender as ApplicationBarMenuItem;
+            NavActionItem(menuItem.Text);
         }
         private void NavActionItem(string navName)
         {
@@ -950,9 +950,9 @@ namespace CalraRel.Controls
                             // turn. A result without actions shows the return code.
                             if (actionResultInfo.actionItems != null && actionResultInfo.actionItems.Count > 0)
                             {
-                                foreach (ActionItem actionBack in actionResultInfo.actionItems)
+                                foreach (ActionItem action in actionResultInfo.actionItems)
                                 {
-                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, actionBack, ((ListGrid)Parent).PageFrom);
+                                    PageNavigation.PageNavigate(mainFrame.Content as PhoneApplicationPage, action, ((ListGrid)Parent).PageFrom);
                                 }
                             }
                             else
