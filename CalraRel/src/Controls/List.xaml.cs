@@ -454,7 +454,7 @@ namespace CalraRel.Controls
 
                     #region 获取动态按钮个数
 
-                    double dynamicMarginLeft = 0;
+                    double buttonWidth = 0;
 
                     int marginCount = 0;
 
@@ -475,7 +475,7 @@ namespace CalraRel.Controls
                         uiTitlePicCount = 3;                      
                     }
 
-                    dynamicMarginLeft = PageLayout.ReturnButtonWidth(base.Width, uiTitlePicCount);
+                    buttonWidth = PageLayout.ReturnButtonWidth(base.Width, uiTitlePicCount);
 
                     #endregion
 
@@ -789,7 +789,7 @@ namespace CalraRel.Controls
 
                                                 actionBtn.Content = action.ActionName;
 
-                                                actionBtn.Width = dynamicMarginLeft;
+                                                actionBtn.Width = buttonWidth;
 
                                                 actionBtn.Margin = new Thickness(btnMarginLeft, 10, 0, 0);
 
@@ -797,7 +797,7 @@ namespace CalraRel.Controls
 
                                                 // Each button shifts the next one by its width plus
                                                 // a 5-pixel gap.
-                                                btnMarginLeft += dynamicMarginLeft + uiTitlePicMargin;
+                                                btnMarginLeft += buttonWidth + uiTitlePicMargin;
 
                                             }
                                         }
@@ -926,13 +926,13 @@ namespace CalraRel.Controls
                                             actionBtn.Content = action.ActionName;
 
 
-                                            actionBtn.Width = dynamicMarginLeft;
+                                            actionBtn.Width = buttonWidth;
 
                                             actionBtn.Margin = new Thickness(btnMarginLeft, 10, 0, 0);
 
                                             buttonStackPanel.Children.Add(actionBtn);
 
-                                            btnMarginLeft += dynamicMarginLeft + uiTitlePicMargin;
+                                            btnMarginLeft += buttonWidth + uiTitlePicMargin;
                                         }
 
                                         buttonStackPanel.Height = PageLayout.GetButtonBlockHeight(marginCount, controlHeight, buttonStackPanel.Width);
@@ -1299,11 +1299,11 @@ namespace CalraRel.Controls
                 #region 加载子列表数据
                 else if ((((ListBoxItem)itemList.Items[itemList.SelectedIndex]).Tag).ToString().ToLower() == "c" && null != _actionItems && _actionItems.Count > 0)
                 {
-                    ActionItem _actionItem = _actionItems[itemList.SelectedIndex];
+                    ActionItem rowAction = _actionItems[itemList.SelectedIndex];
 
-                    if (null != _actionItem)
+                    if (null != rowAction)
                     {
-                        ActionResult(_actionItem);
+                        ActionResult(rowAction);
                     }
                 }
                 #endregion
