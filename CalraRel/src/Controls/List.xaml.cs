@@ -1334,9 +1334,7 @@ namespace CalraRel.Controls
                 // The loading flag keeps the page load off the back stack.
                 isLoading = true;
 
-                Button buttonMore = (sender as Button);
-
-                buttonMore.Content = Message.ReturnErrorInfo(-3);
+                btn.Content = Message.ReturnErrorInfo(-3);
 
                 ++currentPage;
 

@@ -759,8 +759,7 @@ namespace CalraRel.Controls
             if (string.Equals(button.Name.ToLower(), "more"))
             {
                 isLoading = true;
-                Button butLoading = sender as Button;
-                butLoading.Content = Message.ReturnErrorInfo(-3);
+                button.Content = Message.ReturnErrorInfo(-3);
                 this.currentPage++;
                 LoadListData(action);
             }

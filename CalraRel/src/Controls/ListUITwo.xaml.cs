@@ -874,8 +874,7 @@ namespace CalraRel.Controls
             {
                 isLoading = true;
                 this._appBar.IsVisible = false;
-                Button btnTemp = sender as Button;
-                btnTemp.Content = Message.ReturnErrorInfo(-3);
+                btn.Content = Message.ReturnErrorInfo(-3);
                 currentPage += 1;
                 LoadListData(item);
             }
