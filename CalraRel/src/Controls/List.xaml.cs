@@ -275,7 +275,7 @@ namespace CalraRel.Controls
                             }
 
                             // backBarIconButton_Click steps back by reading the second-to-last
-                            // entry, so the entry pushed here is the one the next "返回" returns to.
+                            // entry, so "返回" returns to the entry pushed here from the next list.
                             backActionItems.Add(backItem);
                         }
                     }

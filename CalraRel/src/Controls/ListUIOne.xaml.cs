@@ -364,8 +364,8 @@ namespace CalraRel.Controls
                         {
                             foreach (ActionItem actionItem in listInfo.actionItems)
                             {
-                                // Default actions are bound to the picture buttons instead, so
-                                // they are left out of the app bar.
+                                // Default actions are left out of the app bar; the picture
+                                // buttons run each item's own default action.
                                 if (!actionItem.DefaultAction)
                                 {
                                     // Only four icon buttons are placed; the rest become menu

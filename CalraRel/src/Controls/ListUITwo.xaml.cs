@@ -338,8 +338,8 @@ namespace CalraRel.Controls
                             _appBar.MenuItems.Clear();
                         }
                     }
-                    // The reset must come before the "more" removal below, otherwise the removal
-                    // would also subtract from an offset that was just set to zero.
+                    // A reset empties the canvas, so the "more" removal below then finds nothing
+                    // to remove and the offset stays at zero.
                     if (_clear)
                     {
                         w = 0;
@@ -479,7 +479,8 @@ namespace CalraRel.Controls
                         {
                             foreach (ActionItem item in listInfo.actionItems)
                             {
-                                // Default actions open on a tile tap and are kept off the bar.
+                                // Default actions are kept off the bar; a tile tap runs the
+                                // tile's own default action.
                                 if (!item.DefaultAction)
                                 {
                                     // Only four icon buttons fit on the bar, and the rest go to
@@ -700,7 +701,7 @@ namespace CalraRel.Controls
                             {
                                 navApplicationBar["nav"] = navActionItems;
                             }
-                            // backActionItems[0] is the view itself, so history is saved only once
+                            // The last entry is the view itself, so history is saved only once
                             // there is something to go back to.
                             if (backActionItems != null && backActionItems.Count > 1)
                             {
