@@ -297,13 +297,13 @@ namespace CalraRel.Controls
                             // only when the item has its own CacheTime.
                             if ((_actionItem.CacheTime > 0 || IsPivot))
                             {
-                                bool bl = false;
+                                bool isSave = false;
                                 if (_actionItem.CacheTime > 0)
                                 {
-                                    bl = true;
+                                    isSave = true;
                                 }
                                 isolatedStorage.WriteFile(GetStorageContentKey(_actionItem), strXML, false);
-                                isolatedStorage.WirteIsolatedStorageSetting(GetStorageCacheTimeKey(_actionItem), UIControl.Function.GetCacheTime(_actionItem.CacheTime), bl);
+                                isolatedStorage.WirteIsolatedStorageSetting(GetStorageCacheTimeKey(_actionItem), UIControl.Function.GetCacheTime(_actionItem.CacheTime), isSave);
                             }
                             // The share entry is rebuilt for every bound page, so stale entries
                             // are cleared first.
@@ -722,11 +722,11 @@ namespace CalraRel.Controls
             }
             else
             {
-                ApplicationBarIconButton barMenuItem = sender as ApplicationBarIconButton;
-                if (barMenuItem.Text == "全屏")
+                ApplicationBarIconButton barIconButton = sender as ApplicationBarIconButton;
+                if (barIconButton.Text == "全屏")
                 {
                     SystemTray.IsVisible = false;
-                    barMenuItem.Text = "原始屏幕";
+                    barIconButton.Text = "原始屏幕";
 
                     wbContentShow.Height += 75; // 全屏时的高度，iphone、android为72，这个为75，因为这项比较正常点。
 
@@ -735,7 +735,7 @@ namespace CalraRel.Controls
                 else
                 {
                     SystemTray.IsVisible = true;
-                    barMenuItem.Text = "全屏";
+                    barIconButton.Text = "全屏";
 
                     wbContentShow.Height -= 75;
 
