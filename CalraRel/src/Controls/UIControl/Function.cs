@@ -107,16 +107,16 @@ namespace CalraRel.Controls.UIControl
         {
             // Room left for the title in a 140 character message after the prefix and the URL. For
             // example, a 40 character URL leaves 140 - 7 - 40 = 93 characters for the title.
-            int lurlLen = 140 - ("(与您分享：)" + shareInfo.URL).Length;
-            string lcotent = shareInfo.Title;
+            int titleRoom = 140 - ("(与您分享：)" + shareInfo.URL).Length;
+            string title = shareInfo.Title;
             // Only a too long title is cut; a short title is used whole, and a URL that leaves no
             // room drops the title.
-            if (lurlLen < shareInfo.Title.Length) lcotent = shareInfo.Title.Substring(0, Math.Max(lurlLen, 0));
+            if (titleRoom < shareInfo.Title.Length) title = shareInfo.Title.Substring(0, Math.Max(titleRoom, 0));
 
             SmsComposeTask sctask = new SmsComposeTask();
             // The body adds one closing parenthesis after the title, so the final text can run one
             // character past the budget computed above.
-            sctask.Body = "(与您分享：" + lcotent + ")" + shareInfo.URL;
+            sctask.Body = "(与您分享：" + title + ")" + shareInfo.URL;
             sctask.Show();
         }
 
@@ -168,8 +168,7 @@ namespace CalraRel.Controls.UIControl
             // fixed ten minute lifetime.
             if (cacheTime > 0)
             {
-                DateTime currentTime = DateTime.Now;
-                return currentTime.AddSeconds(cacheTime);
+                return DateTime.Now.AddSeconds(cacheTime);
             }
             else
             {
@@ -270,9 +269,7 @@ namespace CalraRel.Controls.UIControl
                 byte[] bytearray = memoryStream.ToArray();
                 // The serializer's UTF-8 output is decoded as UTF-8, so the string matches what
                 // was written.
-                string strObj = Encoding.UTF8.GetString(bytearray, 0, bytearray.Length);
-
-                return strObj;
+                return Encoding.UTF8.GetString(bytearray, 0, bytearray.Length);
             }
         }
 
@@ -289,9 +286,7 @@ namespace CalraRel.Controls.UIControl
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(ActionItem));
 
-                ActionItem ai = xmlSerializer.Deserialize(memoryStream) as ActionItem;
-
-                return ai;
+                return xmlSerializer.Deserialize(memoryStream) as ActionItem;
             }
         }
 
