@@ -308,18 +308,18 @@ namespace CalraRel
                     // Remembered so that pressing back later sends the user to a refreshed home
                     // page.
                     isLoadMainPage = true;
-                    bool bl = false;
+                    bool found = false;
                     // Only the button whose Name matches the stored zid is flipped between add and
                     // del; both loops stop at the first match.
                     foreach (UIElement uiel in channelListLb.Items)
                     {
                         ListBoxItem listBoxItem = uiel as ListBoxItem;
-                        StackPanel uiel1 = listBoxItem.Content as StackPanel;
-                        foreach (UIElement uiel2 in uiel1.Children)
+                        StackPanel channelSP = listBoxItem.Content as StackPanel;
+                        foreach (UIElement child in channelSP.Children)
                         {
-                            if (uiel2 is Button)
+                            if (child is Button)
                             {
-                                Button bt = uiel2 as Button;
+                                Button bt = child as Button;
                                 if (bt.Name == zid)
                                 {
                                     if (bt.Tag.ToString().ToLower() == "del")
@@ -332,12 +332,12 @@ namespace CalraRel
                                         bt.Content = "删除";
                                         bt.Tag = "del";
                                     }
-                                    bl = true;
+                                    found = true;
                                     break;
                                 }
                             }
                         }
-                        if (bl) { break; }
+                        if (found) { break; }
                     }
                     //清除缓存文件夹中的图片
                     isolatedStorage.ClearCacheFiles(true);
