@@ -99,9 +99,9 @@ namespace CalraRel
                 // DeviceTotalMemory is reported in bytes. Below 200 MB the device is treated as
                 // low profile; for example, 268435456 bytes is 256 MB, which is not low profile.
                 long totalMemory = (long)Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceTotalMemory");
-                long memoryLimit = totalMemory / (1024 * 1024);
+                long totalMemoryMB = totalMemory / (1024 * 1024);
 
-                if (memoryLimit < 200)
+                if (totalMemoryMB < 200)
                 {
                     IsLowProfileDevice = true;
                 }
