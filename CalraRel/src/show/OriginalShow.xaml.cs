@@ -86,8 +86,8 @@ namespace CalraRel.show
                 if (this.NavigationContext.QueryString.Keys.Count > 0 && this.NavigationContext.QueryString.Keys.Contains("url"))
                 {
                     // The url argument is decoded once here. If it is not yet a URL, it is treated
-                    // as Base64 wrapped in two layers of escaping. Line 209 then decodes it once
-                    // more.
+                    // as Base64 wrapped in two layers of escaping. It is then decoded once more
+                    // below.
                     string urlstr = System.Net.HttpUtility.UrlDecode(this.NavigationContext.QueryString["url"]);
                     if (!StringFun.IsURL(urlstr))
                     {
@@ -170,8 +170,8 @@ namespace CalraRel.show
                 if (string.Equals(linkArrny[1].ToLower(), "actionitems") || string.Equals(linkArrny[1].ToLower(), "actiongroup"))
                 {
                     // Part 2 is the ID for UIControlShow.GetActionItemsByZID.
-                    int ai = StringFun.GetQueryInt(linkArrny[2]);
-                    UIControlShow.GetActionItemsByZID(this, ai, 0, pagePath);
+                    int zid = StringFun.GetQueryInt(linkArrny[2]);
+                    UIControlShow.GetActionItemsByZID(this, zid, 0, pagePath);
                     e.Cancel = true;
                     return;
                 }
@@ -207,8 +207,7 @@ namespace CalraRel.show
             // the new current one, and isBack keeps Navigated from pushing it again.
             forwardHistory.Push(backHistory.Pop());
             isBack = true;
-            Uri url = backHistory.Peek();
-            wbOriginal.Navigate(url);
+            wbOriginal.Navigate(backHistory.Peek());
             if (backHistory.Count <= 1)
             {
                 backBarIconButton.IsEnabled = false;
