@@ -51,7 +51,7 @@ namespace CalraRel.Controls
             if (itemInfo != null)
             {
 
-                double img = 96;
+                double imgSize = 96;
 
                 foreach (ZENDENEX.MODEL.Item item in itemInfo.items)
                 {
@@ -65,7 +65,7 @@ namespace CalraRel.Controls
                     // Each thumbnail URL carries a "{0}" placeholder that is filled with the size,
                     // for example 96 gives "96x96". The result must be an absolute URI or the Uri
                     // constructor throws.
-                    imgZIMG.Source = new BitmapImage(new Uri(item.ZIMG.Replace("{0}", img + "x" + img), UriKind.Absolute));
+                    imgZIMG.Source = new BitmapImage(new Uri(item.ZIMG.Replace("{0}", imgSize + "x" + imgSize), UriKind.Absolute));
                     itemPanel.Children.Add(imgZIMG);
                     TextBlock tbkZName = new TextBlock();
 
