@@ -9,6 +9,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using CalraRel.Controls;
 using CalraRel.Controls.UIControl;
+using CalraRel.Model;
 using ZENDENEX.API.objects;
 using ZENDENEX.FUNC;
 using ZENDENEX.MODEL.Basic;
@@ -38,8 +39,8 @@ namespace CalraRel
         {
             ActionItem actionItem = new ActionItem();
             actionItem.ActionID = 700;
-            actionItem.ActionType = 1;
-            actionItem.UIControl = 0;
+            actionItem.ActionType = (int)enumActionType.获取;
+            actionItem.UIControl = (int)enumUIControl.列表控件;
             actionItem.ActionName = StringFun.GetQueryStr(App.Current.Resources["ApplicationName"]) + "设置";
             // A new ListGrid is added to Main on every call. Calls happen only on New navigation,
             // so Main holds a single list.
