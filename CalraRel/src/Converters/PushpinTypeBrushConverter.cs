@@ -25,8 +25,7 @@ namespace CalraRel.Converters
             string brushKey = string.Format("{0}Brush", value);
             // Looks up a resource named "<value>Brush"; a missing key, or a null value giving
             // "Brush", falls back to the shared default blue.
-            object brush = Application.Current.Resources[brushKey] ?? DefaultBrush;
-            return brush;
+            return Application.Current.Resources[brushKey] ?? DefaultBrush;
         }
 
         /// <summary>
